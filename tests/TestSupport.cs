@@ -52,13 +52,25 @@ namespace Tests
       }
     }
 
-    // Runs action on a UI thread whose message loop answers each message box by closing it, after noting
-    // its text in the returned log (one line a box).
+    static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork =
+      new System.Collections.Concurrent.BlockingCollection<Action>();
+    static Thread uiThread;
+
+    // Runs action on the one UI thread of the test run (Mono's WinForms marshals asynchronous completions to the
+    // first UI thread only), answering each message box by closing it after noting its text in the returned log.
     public static string RunAnsweringMessageBoxes(Action action)
     {
+      lock (uiWork)
+        if (uiThread == null)
+        {
+          uiThread = new Thread(() => { foreach (Action a in uiWork.GetConsumingEnumerable()) a(); }) { IsBackground = true };
+          uiThread.SetApartmentState(ApartmentState.STA);
+          uiThread.Start();
+        }
       var seen = new System.Text.StringBuilder();
       Exception error = null;
-      var thread = new Thread(() =>
+      var done = new ManualResetEvent(false);
+      uiWork.Add(() =>
       {
         var timer = new System.Windows.Forms.Timer { Interval = 100 };
         timer.Tick += (s, e) =>
@@ -78,10 +90,9 @@ namespace Tests
         try { action(); }
         catch (Exception ex) { error = ex; }
         timer.Dispose();
+        done.Set();
       });
-      thread.SetApartmentState(ApartmentState.STA);
-      thread.Start();
-      thread.Join();
+      done.WaitOne();
       if (error != null) throw new Exception("failed on the UI thread", error);
       return seen.ToString();
     }

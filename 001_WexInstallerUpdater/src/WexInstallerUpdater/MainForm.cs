@@ -27,6 +27,7 @@ namespace WexInstallerUpdater
       InitializeComponent();
 
       LoadManifest();
+      if (IsDisposed) return;
       
       Version productVersion = new Version(version);
       Version updateVersion = new Version(manifest.UpdateVersion);      
@@ -45,6 +46,7 @@ namespace WexInstallerUpdater
       {
         MessageBox.Show("Unable to locate MySQL Installer product cache");
         Close();
+        return;
       }
 
       try
@@ -113,7 +115,7 @@ namespace WexInstallerUpdater
 
       client = null;
       killProcessTimer.Interval = 250;
-      killProcessTimer.Tick += new EventHandler(killProcessTimer_Tick);
+      killProcessTimer.Tick -= new EventHandler(downloadUpdate_TimedOut);
       killProcessTimer.Enabled = true;
     }
 
@@ -243,7 +245,10 @@ namespace WexInstallerUpdater
 
     void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
     {
-      OnDownloadFileCompleted(e);
+      if (e.Error != null && mirrorRequest != null && mirrorIndex < mirrorRequest.Mirrors.Count)
+        TryNextMirror();
+      else
+        OnDownloadFileCompleted(e);
     }
 
     void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)

@@ -20,7 +20,9 @@ namespace WexInstallerUpdater
 
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      Application.Run(new MainForm(args[1]));
+      MainForm form = new MainForm(args[1]);
+      if (!form.IsDisposed)
+        Application.Run(form);
     }
   }
 }
