@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace WexInstaller.Core
 {
-  public sealed class ProductManifest
+  public sealed partial class ProductManifest
   {
     [XmlAttribute("version")]
     public int Version { get; set; }
