@@ -64,8 +64,13 @@ namespace WexInstaller.Core
     [XmlElement("Feature")]
     public List<ProductFeature> Features { get; set; } = new List<ProductFeature>();
 
+    [XmlIgnore]
     public ProductConfigurationController Controller { get; internal set; }
+
+    [XmlIgnore]
     public bool Installed { get; private set; }
+
+    [XmlIgnore]
     public ProductState CurrentState { get; private set; }
 
     [XmlIgnore]

@@ -24,6 +24,7 @@ namespace WexInstaller.Core
     [XmlAttribute("id")]
     public string ProductId { get; set; }
 
+    [XmlIgnore]
     public Product ReferencedProduct { get; internal set; }
   }
 
