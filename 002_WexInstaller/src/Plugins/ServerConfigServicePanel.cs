@@ -249,17 +249,17 @@ namespace WexInstaller.Plugins
           serviceAccountErrorSign.Visible = false;
           isValidUser = true;
           break;
-        case ServiceAccountMissingRequirement.NoAccount:
+        case ServiceAccountMissingRequirement.InvalidCredentials:
           serviceAccountTip.SetToolTip(serviceAccountErrorSign, Properties.Resources.ServerConfigCustomUserInvalidCredentials);
           serviceAccountErrorSign.Visible = true;
           isValidUser = false;
           break;
-        case ServiceAccountMissingRequirement.NoCredentials:
+        case ServiceAccountMissingRequirement.InsufficientUserRights:
           serviceAccountTip.SetToolTip(serviceAccountErrorSign, Properties.Resources.ServerConfigCustomUserInvalidRights);
           serviceAccountErrorSign.Visible = true;
           isValidUser = false;
           break;
-        case ServiceAccountMissingRequirement.NoPermissions:
+        case ServiceAccountMissingRequirement.InsufficientFilesystemAccess:
           serviceAccountTip.SetToolTip(serviceAccountErrorSign, Properties.Resources.ServerConfigCustomUserInvalidPermissions);
           serviceAccountErrorSign.Visible = true;
           isValidUser = false;
