@@ -58,7 +58,10 @@ namespace MySql.Data.MySqlClient
 
     public MySqlConnection(string connectionString)
     {
-      Inner = new MySqlConnector.MySqlConnection(connectionString);
+      // Scripts set user variables (SET @x = ...): these are not command parameters.
+      MySqlConnector.MySqlConnectionStringBuilder builder = new MySqlConnector.MySqlConnectionStringBuilder(connectionString);
+      builder.AllowUserVariables = true;
+      Inner = new MySqlConnector.MySqlConnection(builder.ConnectionString);
     }
 
     public void Open()
