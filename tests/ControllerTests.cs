@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.DirectoryServices.AccountManagement;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using WexInstaller.Core;
+using WexInstaller.Plugins;
+using Xunit;
+
+namespace Tests
+{
+  // Rules of the configuration-controller base classes, run through the project's own controllers.
+  public class ControllerTests
+  {
+    // Runs Configure and collects the Configured events up to Finished.
+    static List<ConfigurationEventArgs> ConfigureAndWait(ProductConfigurationController controller)
+    {
+      var events = new List<ConfigurationEventArgs>();
+      var finished = new ManualResetEvent(false);
+      controller.Configured += (s, e) =>
+      {
+        lock (events) events.Add(e);
+        if (e.Type == ConfigurationEventType.Finished) finished.Set();
+      };
+      controller.Configure();
+      Assert.True(finished.WaitOne(20000), "no Finished event");
+      return events;
+    }
+
+    [Fact]
+    public void ConfigureReportsItsEventsAndFinishedAlsoAfterAnError()
+    {
+      // Without an owning product the sample-database scan fails after its first report.
+      var events = ConfigureAndWait(new ExamplesConfigurationController());
+      Assert.Equal(new[] { ConfigurationEventType.Info, ConfigurationEventType.Error, ConfigurationEventType.Finished },
+                   events.Select(e => e.Type).ToArray());
+    }
+
+    // Works until cancelled (at most 20 s).
+    class SlowController : ProductConfigurationController
+    {
+      public override int NumPages { get { return 0; } }
+      public override UserControl[] Pages { get { return null; } }
+      public override string ConfigurationOption { get { return ""; } }
+      public override void Initialize(bool afterInstallation) { }
+      public override void PostAction() { }
+      public override bool SetConfigurationValue(string[] pair) { return false; }
+      protected override void BackgroundConfigure(object sender, DoWorkEventArgs e)
+      {
+        for (int i = 0; i < 1000 && !ConfigurationCancelled; i++) Thread.Sleep(20);
+        ReportStatus(ConfigurationEventType.Milestone, ConfigurationCancelled ? "stopped" : "done", 100);
+      }
+    }
+
+    [Fact]
+    public void TimeOutCanBeRestartedThenCancelledAndFinishedFollows()
+    {
+      var controller = new SlowController { ConfigurationTimeOutInterval = 300 };
+      var timeOuts = new List<object>();
+      var reasons = new List<ConfigurationTimeOutReason>();
+      controller.TimeOutOccurred += (sender, e) =>
+      {
+        timeOuts.Add(sender);
+        reasons.Add(e.TimeOutReason);
+        if (timeOuts.Count == 1) controller.ConfigurationTimeOutRestart();
+        else controller.Cancel();
+      };
+      var started = DateTime.Now;
+      var events = ConfigureAndWait(controller);
+      Assert.True((DateTime.Now - started).TotalMilliseconds >= 600);
+      Assert.Equal(new object[] { controller, controller }, timeOuts.ToArray());
+      Assert.All(reasons, r => Assert.Equal(ConfigurationTimeOutReason.UnknownIssue, r));
+      Assert.True(controller.ConfigurationCancelled);
+      Assert.Equal(ConfigState.Cancelled, controller.CurrentState);
+      Assert.Equal(new[] { "stopped", "Configuration finished." }, events.Select(e => e.Details).ToArray());
+      // Once finished, no further time-out is raised.
+      Thread.Sleep(700);
+      Assert.Equal(2, timeOuts.Count);
+    }
+
+    [Fact]
+    public void ServerKeysAreTakenByTheBaseAndBadValuesRefused()
+    {
+      var server = new ServerConfigurationController();
+      Assert.True(server.SetConfigurationValue(new[] { "passwd", "first" }));
+      Assert.True(server.SetConfigurationValue(new[] { "rootpasswd", "second" }));
+      Assert.True(server.SetConfigurationValue(new[] { "port", "3307" }));
+      Assert.True(server.SetConfigurationValue(new[] { "enabletcpip", "false" }));
+      Assert.True(server.SetConfigurationValue(new[] { "removedatadir", "true" }));
+      Assert.Equal("second", server.RootPassword);
+      Assert.Equal(3307, server.Port);
+      Assert.False(server.EnableTCPIP);
+      Assert.True(server.RemoveDataDirectory);
+      // The server controller's own keys still reach it.
+      Assert.True(server.SetConfigurationValue(new[] { "timeout", "5" }));
+      Assert.Equal(5000, server.ConfigurationTimeOutInterval);
+      foreach (var bad in new[] { new[] { "port", "abc" }, new[] { "port", "70000" }, new[] { "enabletcpip", "yes" },
+                                  new[] { "removedatadir", "1" }, new[] { "nosuchkey", "x" } })
+        Assert.False(server.SetConfigurationValue(bad), String.Join("=", bad));
+      Assert.Equal(3307, server.Port);
+      Assert.True(server.RemoveDataDirectory);
+    }
+
+    [Fact]
+    public void ServiceAccountRequirementsAreChecked()
+    {
+      string file = PrincipalContext.AccountsFile;
+      string saved = File.Exists(file) ? File.ReadAllText(file) : null;
+      bool hadFolder = Directory.Exists(Path.GetDirectoryName(file));
+      string dataDir = TestSupport.NewFolder();
+      try
+      {
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllLines(file, new[] { "wexadmin:pa:ss:Administrators", "wexuser:pw:Users,Staff", "wexguest:pw:Guests" });
+        var server = new ServerConfigurationController { DataDir = dataDir };
+        Assert.Equal(ServiceAccountMissingRequirement.None, server.ValidateServiceAccountUser("wexadmin", "pa:ss"));
+        Assert.Equal(ServiceAccountMissingRequirement.None, server.ValidateServiceAccountUser(".\\WexAdmin", "pa:ss"));
+        Assert.Equal(ServiceAccountMissingRequirement.InvalidCredentials, server.ValidateServiceAccountUser("wexadmin", "pa"));
+        Assert.Equal(ServiceAccountMissingRequirement.InvalidCredentials, server.ValidateServiceAccountUser("nobody", "pw"));
+        Assert.Equal(ServiceAccountMissingRequirement.InsufficientUserRights, server.ValidateServiceAccountUser("wexguest", "pw"));
+        // A Users member needs a write rule on the data directory; Mono cannot read directory rules, so none is found.
+        Assert.Equal(ServiceAccountMissingRequirement.InsufficientFilesystemAccess, server.ValidateServiceAccountUser("wexuser", "pw"));
+        Assert.True(DirectoryServicesWrapper.TokenExists("Staff"));
+        Assert.True(DirectoryServicesWrapper.TokenExists("wexuser"));
+        Assert.False(DirectoryServicesWrapper.TokenExists("nobody"));
+      }
+      finally
+      {
+        if (saved != null) File.WriteAllText(file, saved); else File.Delete(file);
+        if (!hadFolder) Directory.Delete(Path.GetDirectoryName(file));
+        Directory.Delete(dataDir, true);
+      }
+    }
+
+    [Fact]
+    public void DefaultPortSkipsAPortInUse()
+    {
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      try
+      {
+        int used = ((IPEndPoint)listener.LocalEndpoint).Port;
+        var server = new ServerConfigurationController { Port = used };
+        Assert.False(server.PortIsAvailable(used));
+        server.SetDefaultPort();
+        Assert.True(server.Port > used && server.PortIsAvailable(server.Port));
+        int free = server.Port;
+        server.SetDefaultPort();
+        Assert.Equal(free, server.Port);
+      }
+      finally
+      {
+        listener.Stop();
+      }
+    }
+  }
+}
