@@ -150,15 +150,19 @@ namespace WexInstaller.Core
       {
         ReportError(ex.Message);
       }
-      finally
+      lock (monitorLock)
       {
-        lock (monitorLock)
-        {
-          configuring = false;
-        }
-        FinishConfigurationMonitoring();
-        OnConfigured(new ConfigurationEventArgs(ConfigurationEventType.Finished, "Configuration finished."));
+        configuring = false;
       }
+      try
+      {
+        FinishConfigurationMonitoring();
+      }
+      catch (Exception ex)
+      {
+        ReportError(ex.Message);
+      }
+      OnConfigured(new ConfigurationEventArgs(ConfigurationEventType.Finished, "Configuration finished."));
     }
 
     /// <summary>

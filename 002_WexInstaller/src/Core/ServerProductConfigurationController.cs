@@ -1,6 +1,5 @@
 using System;
 using System.DirectoryServices.AccountManagement;
-using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using MySql.Data.MySqlClient;
