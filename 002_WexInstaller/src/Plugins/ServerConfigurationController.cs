@@ -1423,6 +1423,10 @@ namespace WexInstaller.Plugins
           // First add new users.
           foreach (ServerUser user in this.NewServerUsers)
           {
+            cmd.Parameters.Clear();
+            cmd.Parameters.AddWithValue("@userName", user.Username);
+            cmd.Parameters.AddWithValue("@hostName", user.Host);
+            cmd.Parameters.AddWithValue("@password", user.Password);
             cmd.CommandText = this.RolesDefined.GetCreateUserSQL(user);
             cmd.ExecuteNonQuery();
             // Now grant all privs
