@@ -1,7 +1,7 @@
 // Stands in for the Windows Service Control Manager as System.ServiceProcess shows it (ServiceController). The service
 // database is where Windows keeps it: HKLM\SYSTEM\CurrentControlSet\Services\<name> (ImagePath, Start, ObjectName,
 // DisplayName; sc.exe writes it). Start runs the ImagePath command line (backslashes made slashes) in the background
-// with sh, in a session of its own, and records its process id in <CommonApplicationData>/WindowsHost/services/<name>.pid.
+// with sh, in a session of its own, and records its process id in <CommonApplicationData>/WindowsHost/services/<name>.pid (name in lower case).
 // The service tells it is running, as a Windows service does through SetServiceStatus, by creating the file named in
 // its SERVICE_READY_FILE variable: until then it is StartPending; once its process has ended it is Stopped.
 using System;
@@ -112,7 +112,8 @@ namespace System.ServiceProcess
 
     private string RunFile(string extension)
     {
-      return Path.Combine(RunFolder, this.ServiceName + extension);
+      // Service names are case-insensitive (Mono's registry gives subkey names in lower case).
+      return Path.Combine(RunFolder, this.ServiceName.ToLowerInvariant() + extension);
     }
 
     // The id of the service's recorded process while it runs, else 0 (an ended process or a zombie has no command line).

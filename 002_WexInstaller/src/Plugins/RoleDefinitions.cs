@@ -5,13 +5,15 @@ using System.Xml.Serialization;
 namespace WexInstaller.Plugins
 {
   /// <summary>
-  /// A server role a new user can be given: each of its grants is the text between GRANT and TO
-  /// (privileges ON objects [WITH GRANT OPTION]).
+  /// A server role a new user can be given: each of its grants is the text between GRANT and TO (privileges ON
+  /// objects); WithGrantOption lets the user grant them on.
   /// </summary>
   public class Role
   {
     [XmlAttribute]
     public string ID { get; set; }
+    [XmlAttribute]
+    public bool WithGrantOption { get; set; }
     [XmlAttribute]
     public string Display { get; set; }
     [XmlAttribute]
@@ -48,7 +50,7 @@ namespace WexInstaller.Plugins
       {
         foreach (string grant in user.UserRole.Grants)
         {
-          sql.Add(String.Format("GRANT {0} TO @userName@?hostName", grant));
+          sql.Add(String.Format("GRANT {0} TO @userName@?hostName{1}", grant, user.UserRole.WithGrantOption ? " WITH GRANT OPTION" : ""));
         }
       }
       return sql;
