@@ -59,15 +59,18 @@ namespace HostTools
               case "password=": break;
               case "start=":
                 int start = Array.IndexOf(new[] { "boot", "system", "auto", "demand", "disabled" }, args[i + 1].ToLowerInvariant());
-                if (start < 0)
+                if (start >= 0)
                 {
-                  Console.WriteLine("[SC] invalid start= value " + args[i + 1]);
-                  return 87;
+                  service.SetValue("Start", start, RegistryValueKind.DWord);
+                  break;
                 }
-                service.SetValue("Start", start, RegistryValueKind.DWord);
-                break;
+                goto default;
               default:
-                Console.WriteLine("[SC] unknown setting " + args[i]);
+                Console.WriteLine("[SC] invalid setting " + args[i] + " " + args[i + 1]);
+                if (key == null)
+                {
+                  Registry.LocalMachine.DeleteSubKeyTree(path);
+                }
                 return 87;
             }
           }
