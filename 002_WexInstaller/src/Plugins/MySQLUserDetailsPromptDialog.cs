@@ -176,14 +176,14 @@ namespace WexInstaller.Plugins
 
             switch (strenght)
             {
-                case PasswordStrengthsEnum.BLANK:
-                    // BLANK is drawn in the background color, which hides it.
+                case PasswordStrengthsEnum.Blank:
+                    // Blank is drawn in the background color, which hides it.
                     this.passwordStrengthMessage.ForeColor = this.BackColor;
                     break;
-                case PasswordStrengthsEnum.OK:
+                case PasswordStrengthsEnum.Medium:
                     this.passwordStrengthMessage.ForeColor = Color.Gold;
                     break;
-                case PasswordStrengthsEnum.GOOD:
+                case PasswordStrengthsEnum.Strong:
                     this.passwordStrengthMessage.ForeColor = Color.Green;
                     break;
                 default:

@@ -213,6 +213,7 @@ namespace WexInstaller.Plugins
       this.serverConfigTypeComboBox.TitleFont = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold);
       this.serverConfigTypeComboBox.TitleForeColor = System.Drawing.SystemColors.WindowText;
       this.serverConfigTypeComboBox.TitleMargin = new System.Windows.Forms.Padding(5);
+      this.serverConfigTypeComboBox.SelectedIndexChanged += new System.EventHandler(this.serverConfigTypeComboBox_SelectedIndexChanged);
       // 
       // advancedConfigurationPictureBox
       // 
