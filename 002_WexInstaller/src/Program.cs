@@ -46,12 +46,12 @@ namespace WexInstaller
     {
       this.controller = controller;
       Text = controller.Owner.Title;
-      ClientSize = new Size(566, 530);
-      host.Bounds = new Rectangle(0, 0, 566, 490);
+      ClientSize = new Size(640, 530);
+      host.Bounds = new Rectangle(0, 0, 640, 490);
       eventsList.Bounds = new Rectangle(20, 20, 526, 450);
-      AddButton(backButton, "< Back", 300, (s, e) => ShowPage(current - 1));
-      AddButton(nextButton, "Next >", 385, (s, e) => { if (pages[current].Next()) ShowPage(current + 1); });
-      AddButton(executeButton, "Execute", 470, Execute);
+      AddButton(backButton, "< Back", 374, (s, e) => ShowPage(current - 1));
+      AddButton(nextButton, "Next >", 459, (s, e) => { if (pages[current].Next()) ShowPage(current + 1); });
+      AddButton(executeButton, "Execute", 544, Execute);
       Controls.Add(host);
       foreach (UserControl page in controller.Pages)
         AddPage(page);
@@ -71,6 +71,7 @@ namespace WexInstaller
     private void AddPage(UserControl page)
     {
       InstallerPanel panel = (InstallerPanel)page;
+      panel.Dock = DockStyle.Fill;
       panel.Changed += (s, e) => UpdateButtons();
       pages.Add(panel);
     }
