@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using System.ServiceProcess;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 using WexInstaller.Core;
 using WexInstaller.Plugins;
 using Xunit;

@@ -93,6 +93,11 @@ namespace MySql.Data.MySqlClient
     {
       command.Parameters.AddWithValue(parameterName, value);
     }
+
+    public void Clear()
+    {
+      command.Parameters.Clear();
+    }
   }
 
   public sealed class MySqlCommand
