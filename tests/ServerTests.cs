@@ -1,20 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
-using System.Xml.Serialization;
 using Microsoft.Win32;
 using MySqlConnector;
 using WexInstaller.Core;
-using WexInstaller.Plugins;
 using Xunit;
 
 namespace Tests
 {
-  // The server configuration's own pieces: the ini template's formulas and lines, reading an ini back, and a server
-  // package's service started through MySQLServiceControlManager on the ini it writes, with the roles' SQL run on it.
+  // The server configuration: the ini template's formulas and lines, reading an ini back, and the console's server jobs.
   public class ServerTests
   {
     // Writes a template of the given lines into a new folder, processes it and returns the ini's lines.
@@ -107,164 +102,124 @@ namespace Tests
         Directory.Delete(dir, true);
       }
     }
-  }
 
-  // A server package (bin/mysqld from stubs/mysqld) whose service runs the ini the shipped template gives, as
-  // ServerConfigurationController.ProcessTemplate and ProcessService set it up.
-  public class ServerServiceFixture : IDisposable
-  {
-    public readonly string Folder = TestSupport.NewFolder();
-    public readonly string Name = "WexTest" + Guid.NewGuid().ToString("N").Substring(0, 8);
-    public readonly MySQLServiceControlManager Manager = new MySQLServiceControlManager();
-    public readonly IniTemplate Template;
-    public readonly int Port;
-
-    public ServerServiceFixture()
+    // The console's server jobs (install + configure, existing data directory, refusals, list, upgrade, remove), run
+    // as the README runs them over a ServerProduct.
+    static object Scalar(int port, string sql, string user = "root", string password = "")
     {
-      string bin = Path.Combine(Folder, "MySQL Server", "bin");
-      Directory.CreateDirectory(bin);
-      foreach (string file in new[] { "mysqld", "mysql_upgrade.exe" })
+      using (var c = new MySqlConnection(String.Format("server=127.0.0.1;port={0};user id={1};password={2}", port, user, password)))
       {
-        File.Copy(Path.Combine(TestSupport.Repo, "stubs", "mysqld", file), Path.Combine(bin, file));
+        c.Open();
+        return new MySqlCommand(sql, c).ExecuteScalar();
       }
-      TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-      listener.Start();
-      Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-      listener.Stop();
-      string data = Path.Combine(Folder, "Data Dir") + "\\";
-      Template = new IniTemplate(Path.Combine(Folder, "MySQL Server"), data, String.Format(InstallerConfiguration.TemplateBaseName, ""), data);
-      Template.ServerType = IniServerType.Developer;
-      Template.MyisamUsage = 0.05;
-      Template.DefaultStorageEngine = "INNODB";
-      Template.DefaultCharacterSet = "utf8";
-      Template.NumberConnections = 20;
-      Template.InnoDBBPSUsage = 0.50;
-      Template.Port = Port.ToString();
-      Template.LogError = "\"host.err\"";
-      Template.DataDir = Template.DataDir.Replace('\\', '/');
-      Template.GeneralLogFile = "\"host.log\"";
-      Template.SlowQueryLogFile = "\"host-slow.log\"";
-      Template.LongQueryTime = "10";
-      Template.LogOutput = "FILE";
-      Template.GeneralLog = "1";
-      Template.SlowQueryLog = "0";
-      Template.LogBin = "\"host-bin\"";
-      Template.ProcessTemplate();
-      Manager.Add(Name, Name, String.Format("\"{0}bin\\mysqld\" --defaults-file=\"{1}\" {2}", Template.BaseDir, Template.ConfigurationFile, Name),
-                  "NT AUTHORITY\\NetworkService", "", true);
-      Manager.Start(Name);
     }
 
-    public MySqlCommand Connect()
+    static string ServicePid()
     {
-      MySqlCommand cmd = new MySqlCommand();
-      cmd.Connection = new MySqlConnection(String.Format("server=localhost;user id=root;port={0};database=mysql;", Port));
-      cmd.Connection.Open();
-      return cmd;
-    }
-
-    public void Dispose()
-    {
-      if (Manager.GetServiceStatus(Name) != ServiceControllerStatus.Stopped) Manager.Stop(Name);
-      if (Manager.ServiceExists(Name)) Manager.Delete(Name);
-      Directory.Delete(Folder, true);
-      string run = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost", "services");
-      foreach (string file in Directory.GetFiles(run, Name.ToLowerInvariant() + ".*")) File.Delete(file);
-    }
-  }
-
-  public class ServerServiceTests : IClassFixture<ServerServiceFixture>
-  {
-    readonly ServerServiceFixture server;
-
-    public ServerServiceTests(ServerServiceFixture server)
-    {
-      this.server = server;
-    }
-
-    static object Scalar(MySqlCommand cmd, string sql)
-    {
-      cmd.CommandText = sql;
-      return cmd.ExecuteScalar();
+      return File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost", "services", "mysql56.pid"));
     }
 
     [Fact]
-    public void ServiceRunsTheWrittenIniWithTheFormulasValues()
+    public void InstallWritesIniStartsServiceOpensFirewallAndUpdatesShortcut()
     {
-      Assert.Equal(ServiceControllerStatus.Running, server.Manager.GetServiceStatus(server.Name));
-      Assert.Equal(server.Name, server.Manager.FindServiceName(server.Template.BaseDir.Replace('/', '\\')), true);
-      Assert.Contains("--defaults-file=\"" + server.Template.ConfigurationFile + "\" ", server.Manager.BinaryPath(server.Name));
-      using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + server.Name))
+      using (var server = new ServerProduct())
       {
-        Assert.Equal("NT AUTHORITY\\NetworkService", key.GetValue("ObjectName"));
+        string output;
+        // 5: MariaDB keeps mysql.user as a view, so the given root-password UPDATE reports the server's error.
+        Assert.Equal(5, server.Install("openfirewall=true;generallog=true;servertype=server", "name=bob;host=localhost;role=DBA;password=B0bPass", out output));
+        foreach (string e in new[] { "Service started.", "Firewall configuration succeeded.", "Error configuring security settings: ", "Successfully configured Start menu shortcut.", "Configuration finished." })
+          Assert.Contains(e, output);
+        string ini = File.ReadAllText(ServerProduct.Ini);
+        Assert.Contains("# ServerType=Server\n", ini);
+        Assert.Contains("max_connections=100\n", ini);
+        Assert.Equal(server.Port.ToString(), Scalar(server.Port, "SELECT @@port").ToString());
+        Assert.Equal("100", Scalar(server.Port, "SELECT @@max_connections").ToString());
+        Assert.Equal("1", Scalar(server.Port, "SELECT @@general_log").ToString());
+        Assert.Contains("--defaults-file=\"" + ServerProduct.Ini + "\" MySQL56", new MySQLServiceControlManager().BinaryPath(ServerProduct.Service));
+        Assert.Contains("port=" + server.Port + "\tprofile=ALL\tname=MySQL56", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost", "firewall.rules")));
+        Assert.Contains("Arguments=\"--defaults-file=" + ServerProduct.Ini + "\" \"-uroot\"", File.ReadAllText(ServerProduct.Link));
       }
-      MySqlCommand cmd = server.Connect();
-      double memory = Math.Floor(double.Parse(System.Text.RegularExpressions.Regex.Match(File.ReadAllText("/proc/meminfo"), @"MemTotal:\s*(\d+)").Groups[1].Value) / 1024);
-      Assert.Equal(Math.Max(8, Math.Round(memory * 0.125 * 0.5)) * 1024 * 1024, Convert.ToDouble(Scalar(cmd, "SELECT @@innodb_buffer_pool_size")));
-      Assert.Equal("20", Scalar(cmd, "SELECT @@max_connections").ToString());
-      Assert.Equal("16777216", Scalar(cmd, "SELECT @@tmp_table_size").ToString());
-      Assert.Equal("1", Scalar(cmd, "SELECT @@general_log").ToString());
-      Assert.Equal("1", Scalar(cmd, "SELECT @@log_bin").ToString());
-      cmd.Connection.Close();
     }
 
     [Fact]
-    public void RoleSqlCreatesUsersWithTheirRolesGrants()
+    public void InstallOverExistingDataDirWithExistingPasswordCreatesUsers()
     {
-      RoleDefinitions roles;
-      using (StreamReader reader = new StreamReader(InstallerConfiguration.RoleDefinitions))
+      using (var server = new ServerProduct())
       {
-        roles = (RoleDefinitions)new XmlSerializer(typeof(RoleDefinitions)).Deserialize(reader);
+        string output;
+        server.Install("", null, out output);
+        Scalar(server.Port, "ALTER USER 'root'@'localhost' IDENTIFIED BY 'Secr3t'");
+        Assert.Equal(0, ServerProduct.Console("--action=remove --product=" + ServerProduct.Id, out output));
+        Assert.True(Directory.Exists(ServerProduct.DataDir));
+        server.Install("existingpasswd=Secr3t", "name=bob;host=localhost;role=DBA;password=B0bPass", out output);
+        Assert.Contains("User account added", output);
+        Assert.Equal("GRANT ALL PRIVILEGES ON *.* TO `bob`@`localhost` IDENTIFIED BY PASSWORD '" + Scalar(server.Port, "SELECT PASSWORD('B0bPass')", "bob", "B0bPass") + "' WITH GRANT OPTION",
+                     Scalar(server.Port, "SHOW GRANTS", "bob", "B0bPass"));
       }
-      List<ServerUser> users = new List<ServerUser>
+    }
+
+    [Theory]
+    [InlineData("servertype=huge", null, "Error invalid config argument servertype=huge")]
+    [InlineData("removedatadir=true", null, "Invalid configuration option 'removedatadir' supplied for install action.")]
+    [InlineData("existingpasswd=Secr3t", null, "Config value existingpasswd was supplied but no existing data directory was found")]
+    [InlineData("", "name=bob;host=localhost;role=DBA;password=abc", "Invalid user specified.")]
+    public void BadServerOptionsAreRefusedBeforeInstalling(string config, string users, string message)
+    {
+      using (var server = new ServerProduct())
       {
-        new ServerUser { Username = "bob", Host = "localhost", Password = "it's \"P4$$\"", UserRole = roles.Roles.Find(r => r.ID == "DBA") },
-        new ServerUser { Username = "winuser", Host = "%", AuthType = ServerAuthType.Windows, UserRole = roles.Roles.Find(r => r.ID == "ReadOnly") },
-      };
-      MySqlCommand cmd = server.Connect();
-      // The loop of ServerConfigurationController.ProccessNewUsers.
-      foreach (ServerUser user in users)
-      {
-        cmd.Parameters.Clear();
-        cmd.Parameters.AddWithValue("@userName", user.Username);
-        cmd.Parameters.AddWithValue("@hostName", user.Host);
-        cmd.Parameters.AddWithValue("@password", user.Password);
-        cmd.CommandText = roles.GetCreateUserSQL(user);
-        cmd.ExecuteNonQuery();
-        foreach (string sql in roles.GetUpdateUserSQL(user))
-        {
-          cmd.CommandText = sql;
-          cmd.ExecuteNonQuery();
-        }
+        string output;
+        Assert.Equal(1, server.Install(config, users, out output));
+        Assert.Contains(message, output);
+        Assert.Null(Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + ServerProduct.Key, "Location", null));
+        Assert.False(Directory.Exists(ServerProduct.DataDir));
       }
-      Assert.Equal("GRANT ALL PRIVILEGES ON *.* TO `bob`@`localhost` IDENTIFIED BY PASSWORD '" + Scalar(cmd, "SELECT PASSWORD('it''s \"P4$$\"')") + "' WITH GRANT OPTION",
-                   Scalar(cmd, "SHOW GRANTS FOR 'bob'@'localhost'"));
-      Assert.Equal("GRANT SELECT, SHOW VIEW ON *.* TO `winuser`@`%` IDENTIFIED VIA unix_socket", Scalar(cmd, "SHOW GRANTS FOR winuser@'%'"));
-      cmd.Connection.Close();
-      MySqlConnectionStringBuilder bob = new MySqlConnectionStringBuilder(String.Format("server=127.0.0.1;user id=bob;port={0}", server.Port));
-      bob.Password = "it's \"P4$$\"";
-      new MySqlConnection(bob.ConnectionString).Open();
-      Assert.Throws<MySqlException>(() => new MySqlConnection(String.Format("server=127.0.0.1;user id=bob;password=x;port={0}", server.Port)).Open());
     }
 
     [Fact]
-    public void ServiceIsUpdatedRestartedAndStopsWhenAsked()
+    public void ListPrintsTheServerOptions()
     {
-      Func<object> start = () => Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + server.Name).GetValue("Start");
-      server.Manager.Update(server.Name, server.Manager.BinaryPath(server.Name), "", "", true);
-      Assert.Equal(2, start());
-      server.Manager.Update(server.Name, server.Manager.BinaryPath(server.Name), "", "", false);
-      Assert.Equal(3, start());
-      server.Manager.Restart(server.Name);
-      Assert.Equal(ServiceControllerStatus.Running, server.Manager.GetServiceStatus(server.Name));
-      server.Manager.Stop(server.Name);
-      Assert.Equal(ServiceControllerStatus.Stopped, server.Manager.GetServiceStatus(server.Name));
-      Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port));
-      server.Manager.Start(server.Name);
-      Assert.Equal(1L, Convert.ToInt64(Scalar(server.Connect(), "SELECT 1")));
-      Assert.Throws<InvalidOperationException>(() => server.Manager.Add(server.Name, server.Name, "x", "", "", true));
-      Assert.Equal(ServiceControllerStatus.Stopped, server.Manager.GetServiceStatus("WexTestMissing"));
-      Assert.Equal("", server.Manager.BinaryPath("WexTestMissing"));
+      using (new ServerProduct())
+      {
+        string output;
+        Assert.Equal(0, ServerProduct.Console("--action=list", out output));
+        Assert.Contains("   " + ServerProduct.Id + " : has the following features\n    SERVER\n     it has a controller object with the following details.\n" +
+                        "      servertype     - Config type [developer|server|dedicated] Default developer.\n", output.Replace("\r", ""));
+        Assert.Contains("      port           - Port MySQL Server will use for communication. Default 3306\n", output);
+        Assert.Contains("      servicename    - The Service Name. Default MySQL56\n", output);
+      }
+    }
+
+    [Fact]
+    public void UpgradeStopsTheServiceBeforeReplacingThePackageAndStartsItAfter()
+    {
+      using (var server = new ServerProduct())
+      {
+        string output;
+        server.Install("", null, out output);
+        string before = ServicePid();
+        server.WriteManifest("5.6.11");
+        Assert.Equal(0, ServerProduct.Console("--action=upgrade", out output));
+        Assert.Equal("5.6.11", Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + ServerProduct.Key, "Version", null));
+        Assert.NotEqual(before, ServicePid());
+        Assert.Equal(ServiceControllerStatus.Running, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
+        Assert.Equal(server.Port.ToString(), Scalar(server.Port, "SELECT @@port").ToString());
+      }
+    }
+
+    [Fact]
+    public void RemoveWithRemoveDataDirDeletesServiceFirewallRuleAndData()
+    {
+      using (var server = new ServerProduct())
+      {
+        string output;
+        server.Install("openfirewall=true", null, out output);
+        Assert.Equal(0, ServerProduct.Console("--action=remove --product=" + ServerProduct.Id + " --config=" + ServerProduct.Id + ":removedatadir=true", out output));
+        Assert.Contains("data directory \"" + ServerProduct.DataDir + "/\"... done!", output);
+        Assert.False(new MySQLServiceControlManager().ServiceExists(ServerProduct.Service));
+        Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port));
+        Assert.DoesNotContain("port=" + server.Port + "\t", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost", "firewall.rules")));
+        Assert.False(Directory.Exists(ServerProduct.DataDir));
+      }
     }
   }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the Windows Installer (msiexec.exe). Its package is a zip archive: package.xml
 //   <Package ProductCode="{..}" UpgradeCode="{..}" Name=".." Version="1.2.3">
-//     <Feature Name="F"/> ...  <Registry Key="SOFTWARE\.." Name="Location" Value="[INSTALLDIR]" [Feature="F"]/> ...
+//     <Feature Name="F"/> ...  <Registry Key="SOFTWARE\.." Name="Location" Value="[INSTALLDIR]" [Feature="F"] [Permanent="yes"]/>
 // and the files of feature F as the entries under F/, installed into INSTALLDIR ([PROP] in a value is the property's
-// value). /i <package or product code> [/qn] [PROP=value ...] installs (ADDLOCAL=F,G or ALL; default every feature),
+// value; a Permanent value stays after an uninstall, as a permanent component's does). /i <package or product code>
+// [/qn] [PROP=value ...] installs (ADDLOCAL=F,G or ALL; default every feature),
 // or changes an installed product's features (ADDLOCAL, REMOVE); an install over another product code of the same
 // upgrade code removes that one first. /x <package or product code> uninstalls. Installs are recorded where Windows
 // keeps them (HKLM, codes unpacked): Uninstall\<code> (DisplayName, DisplayVersion, InstallLocation, UninstallString,
@@ -112,7 +113,7 @@ namespace HostTools
           {
             if (keep.Count > 0 && (feature == "" || keep.Contains(feature)))
               key.SetValue(value.GetAttribute("Name"), Resolve(value.GetAttribute("Value"), props));
-            else
+            else if (value.GetAttribute("Permanent") != "yes")
               key.DeleteValue(value.GetAttribute("Name"), false);
           }
         }

@@ -76,7 +76,8 @@ namespace WexInstaller.Core
 
     public bool PortIsAvailable(int port)
     {
-      return !IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(endPoint => endPoint.Port == port);
+      // Mono's GetActiveTcpListeners also gives the local ends of connections (TIME_WAIT ones too): only a Listen holds a port.
+      return !IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Any(c => c.State == TcpState.Listen && c.LocalEndPoint.Port == port);
     }
 
     /// <summary>
