@@ -1,7 +1,7 @@
 using System;
 using System.DirectoryServices.AccountManagement;
-using System.Linq;
-using System.Net.NetworkInformation;
+using System.Net;
+using System.Net.Sockets;
 using MySql.Data.MySqlClient;
 
 namespace WexInstaller.Core
@@ -76,8 +76,20 @@ namespace WexInstaller.Core
 
     public bool PortIsAvailable(int port)
     {
-      // Mono's GetActiveTcpListeners also gives the local ends of connections (TIME_WAIT ones too): only a Listen holds a port.
-      return !IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Any(c => c.State == TcpState.Listen && c.LocalEndPoint.Port == port);
+      TcpListener listener = new TcpListener(IPAddress.Any, port);
+      try
+      {
+        listener.Start();
+        return true;
+      }
+      catch (SocketException)
+      {
+        return false;
+      }
+      finally
+      {
+        listener.Stop();
+      }
     }
 
     /// <summary>
