@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.DirectoryServices.AccountManagement;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
 using WexInstaller.Core;
@@ -14,9 +17,84 @@ using Xunit;
 
 namespace Tests
 {
-  // Rules of the configuration-controller base classes, run through the project's own controllers.
+  // The console's configuration jobs, run as the README runs them, then the rules of the configuration-controller
+  // base classes, run through the project's own controllers.
   public class ControllerTests
   {
+    // A ServerProduct beside the sample-database product ("examples" controller), whose package holds in its
+    // "Sample Databases" folder a folder for each name given (<name>-schema.sql, <name>-data.sql) and one holding a
+    // data script alone.
+    const string Samples = "wex-samples", SamplesCode = "{C0DE0000-0000-0000-0000-0000000000B1}", SamplesUpgrade = "{0C0DE000-0000-0000-0000-0000000000B1}";
+
+    static ServerProduct WithSamples(params string[] names)
+    {
+      var server = new ServerProduct(String.Format("<Product name=\"{0}\" title=\"Samples\" version=\"1.0.0\" upgradeCode=\"{1}\" url=\"packages/samples.msi\" " +
+        "subPath=\"Samples\" registryKey=\"SOFTWARE\\WexSamplesTest\" controller=\"examples\" controllerVersion=\"1\"><Feature name=\"SAMPLES\"/></Product>", Samples, SamplesUpgrade));
+      using (ZipArchive zip = ZipFile.Open(Path.Combine(server.Served, "packages", "samples.msi"), ZipArchiveMode.Create))
+      {
+        foreach (string script in names.SelectMany(n => new[] { n + "/" + n + "-schema.sql", n + "/" + n + "-data.sql" }).Concat(new[] { "notes/notes-data.sql" }))
+          using (var w = new StreamWriter(zip.CreateEntry("SAMPLES/Sample Databases/" + script).Open()))
+            w.Write("SELECT 1;");
+        using (var w = new StreamWriter(zip.CreateEntry("package.xml").Open()))
+          w.Write(String.Format("<Package ProductCode=\"{0}\" UpgradeCode=\"{1}\" Name=\"Samples\" Version=\"1.0.0\"><Feature Name=\"SAMPLES\"/>" +
+            "<Registry Key=\"SOFTWARE\\WexSamplesTest\" Name=\"Sample Databases\" Value=\"[INSTALLDIR]Sample Databases\"/></Package>", SamplesCode, SamplesUpgrade));
+      }
+      return server;
+    }
+
+    static string InstallSamples(int expected)
+    {
+      string output;
+      int code = ServerProduct.Console("--action=install --type=Custom --product=" + Samples, out output);
+      Assert.True(code == expected, "exit " + code + ":\n" + output);
+      return output.Replace("\r", "");
+    }
+
+    [Fact]
+    public void SamplesWithoutSampleDatabasesNeedNoConfiguration()
+    {
+      using (WithSamples())
+        Assert.Contains("Scanning optional test card products for sample schemas.\nNo additional features to configure.\nConfiguration finished.\n", InstallSamples(0));
+    }
+
+    [Fact]
+    public void SamplesBesideAnInstalledServerNeedItRunning()
+    {
+      using (var server = WithSamples("world", "sakila"))
+      {
+        string output;
+        Assert.Equal(0, TestSupport.Run(Path.Combine(TestSupport.Repo, "stubs", "HostTools", "bin", "Debug", "HostTools.exe"), String.Format(
+          "msiexec /i \"{0}\" /qn \"INSTALLDIR={1}/MySQL Server 5.6/\" \"DATADIR={2}/\"", Path.Combine(server.Served, "packages", "server-5.6.10.msi"), server.Root, ServerProduct.DataDir), out output));
+        // Found, so the scan goes on to the installed server that PostAction found (with none it ends silently), whose
+        // IsRunning compares the process image with a Windows path and is false on this host.
+        Assert.Contains("Scanning optional test card products for sample schemas.\nThe MySQL Server is not running.  Language-specific examples for other languages will not work.\nConfiguration finished.\n", InstallSamples(5));
+      }
+    }
+
+    [Fact]
+    public void ServerStartOutlastingItsTimeoutIsCancelledWithNoWait()
+    {
+      string slow = TestSupport.NewFolder();
+      try
+      {
+        using (var server = new ServerProduct())
+        {
+          // A server that comes up 5 s late, after its 1 s time-out.
+          File.WriteAllText(Path.Combine(slow, "mariadbd"), "#!/bin/sh\nsleep 5\nexec /usr/sbin/mariadbd \"$@\"\n");
+          Process.Start("chmod", "+x \"" + slow + "/mariadbd\"").WaitForExit();
+          string output;
+          Assert.Equal(5, server.Install("timeout=1", null, out output, slow));
+          Assert.Contains("Starting service.\nError installing the MySQL service: {0}\nConfiguration finished.\n", output.Replace("\r", ""));
+          // The console gave up the wait while the server was still starting.
+          Assert.Equal(ServiceControllerStatus.StartPending, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
+        }
+      }
+      finally
+      {
+        Directory.Delete(slow, true);
+      }
+    }
+
     // Runs Configure and collects the Configured events up to Finished.
     static List<ConfigurationEventArgs> ConfigureAndWait(ProductConfigurationController controller)
     {
@@ -30,15 +108,6 @@ namespace Tests
       controller.Configure();
       Assert.True(finished.WaitOne(20000), "no Finished event");
       return events;
-    }
-
-    [Fact]
-    public void ConfigureReportsItsEventsAndFinishedAlsoAfterAnError()
-    {
-      // Without an owning product the sample-database scan fails after its first report.
-      var events = ConfigureAndWait(new ExamplesConfigurationController());
-      Assert.Equal(new[] { ConfigurationEventType.Info, ConfigurationEventType.Error, ConfigurationEventType.Finished },
-                   events.Select(e => e.Type).ToArray());
     }
 
     // Works until cancelled (at most 20 s).

@@ -20,6 +20,7 @@ namespace Tests
   {
     public const string Id = "wex-server", Service = "MySQL56", Key = @"SOFTWARE\WexServerTest";
     const string Upgrade = "{0C0DE000-0000-0000-0000-0000000000A1}", Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
+    const string UpgradeCodes = @"SOFTWARE\Classes\Installer\UpgradeCodes\";
     static readonly string[] Codes = { "{C0DE0000-0000-0000-0000-0000000000A1}", "{C0DE0000-0000-0000-0000-0000000000A2}" };
     public static readonly string ConsoleExe = Path.Combine(TestSupport.Repo, "003_WexInstallerConsole", "bin", "Debug", "WexInstallerConsole.exe");
     static readonly string Host = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost");
@@ -72,20 +73,32 @@ namespace Tests
         "upgradeCode=\"{2}\" url=\"packages/server-{1}.msi\" subPath=\"MySQL Server 5.6\" registryKey=\"{3}\" controller=\"mysql-server\" " +
         "controllerVersion=\"1\"><Feature name=\"SERVER\" title=\"Server\"/></Product>{4}</ProductCategory><ProductCatalog id=\"main\" " +
         "description=\"Main\"><SetupType name=\"Custom\" shortDescription=\"Chosen products\"/><Product id=\"{0}\"/>{5}</ProductCatalog></ProductManifest>",
-        Id, version, Upgrade, Key, extra, String.Concat(Regex.Matches(extra, "<Product name=\"([^\"]+)\"").Cast<Match>().Select(m => "<Product id=\"" + m.Groups[1].Value + "\"/>"))));
+        Id, version, Upgrade, Key, extra, String.Concat(Extra("<Product name").Select(name => "<Product id=\"" + name + "\"/>"))));
     }
 
-    // Runs the console with --nowait; returns its exit code and output.
-    public static int Console(string args, out string output)
+    // Runs the console with --nowait (and any folder first on PATH); returns its exit code and output.
+    public static int Console(string args, out string output, string pathFirst = null)
     {
-      return TestSupport.Run(ConsoleExe, args + " --nowait", out output);
+      return TestSupport.Run(ConsoleExe, args + " --nowait", out output, pathFirst);
     }
 
     // Installs and configures the server with the given config options (root password given) and users.
-    public int Install(string config, string users, out string output)
+    public int Install(string config, string users, out string output, string pathFirst = null)
     {
       return Console(String.Format("--action=install --type=Custom --product={0} --config={0}:passwd=Secr3t;port={1};{2}{3}", Id, Port, config,
-        users == null ? "" : " --user=" + Id + ":" + users), out output);
+        users == null ? "" : " --user=" + Id + ":" + users), out output, pathFirst);
+    }
+
+    // The values of an attribute in the extra <Product> entries.
+    string[] Extra(string attribute)
+    {
+      return Regex.Matches(extra, attribute + "=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+    }
+
+    static string[] InstalledCodes(string upgradeCode)
+    {
+      using (RegistryKey k = Registry.LocalMachine.OpenSubKey(UpgradeCodes + upgradeCode))
+        return k == null ? new string[0] : k.GetValueNames();
     }
 
     public void Dispose()
@@ -94,14 +107,15 @@ namespace Tests
       MySQLServiceControlManager manager = new MySQLServiceControlManager();
       if (manager.GetServiceStatus(Service) != ServiceControllerStatus.Stopped) manager.Stop(Service);
       Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\" + Service, false);
-      foreach (string code in Codes)
+      string[] upgrades = Extra("upgradeCode").Concat(new[] { Upgrade }).ToArray();
+      foreach (string code in Codes.Concat(upgrades.SelectMany(InstalledCodes)))
       {
         Registry.LocalMachine.DeleteSubKeyTree(Uninstall + code, false);
         Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Classes\Installer\Features\" + code, false);
         File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Installer", code + ".msi"));
       }
-      Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Classes\Installer\UpgradeCodes\" + Upgrade, false);
-      Registry.LocalMachine.DeleteSubKeyTree(Key, false);
+      foreach (string key in upgrades.Select(u => UpgradeCodes + u).Concat(Extra("registryKey")).Concat(new[] { Key }))
+        Registry.LocalMachine.DeleteSubKeyTree(key, false);
       string rules = Path.Combine(Host, "firewall.rules");
       if (File.Exists(rules)) File.WriteAllLines(rules, File.ReadAllLines(rules).Where(r => !r.Contains("port=" + Port + "\t")));
       if (Directory.Exists(Path.Combine(Host, "services")))

@@ -213,7 +213,15 @@ namespace Tests
       {
         string output;
         server.Install("openfirewall=true", null, out output);
-        Assert.Equal(0, ServerProduct.Console("--action=remove --product=" + ServerProduct.Id + " --config=" + ServerProduct.Id + ":removedatadir=true", out output));
+        string remove = "--action=remove --product=" + ServerProduct.Id + " --config=" + ServerProduct.Id + ":removedatadir=true";
+        // Remove takes removedatadir alone, and true or false only.
+        foreach (string refused in new[] { remove + ";port=3307", remove.Replace("true", "yes") })
+        {
+          Assert.Equal(1, ServerProduct.Console(refused, out output));
+          Assert.Contains(refused.EndsWith("yes") ? "Invalid value yes suplied for removedatadir config option" : "Too many config options supplied for remove action", output);
+        }
+        Assert.True(Directory.Exists(ServerProduct.DataDir));
+        Assert.Equal(0, ServerProduct.Console(remove, out output));
         Assert.Contains("data directory \"" + ServerProduct.DataDir + "/\"... done!", output);
         Assert.False(new MySQLServiceControlManager().ServiceExists(ServerProduct.Service));
         Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port));
