@@ -79,11 +79,11 @@ namespace Tests
       {
         using (var server = new ServerProduct())
         {
-          // A server that comes up 5 s late, after its 1 s time-out.
-          File.WriteAllText(Path.Combine(slow, "mariadbd"), "#!/bin/sh\nsleep 5\nexec /usr/sbin/mariadbd \"$@\"\n");
+          // A server that comes up 6 s late, after its 2 s time-out.
+          File.WriteAllText(Path.Combine(slow, "mariadbd"), "#!/bin/sh\nsleep 6\nexec /usr/sbin/mariadbd \"$@\"\n");
           Process.Start("chmod", "+x \"" + slow + "/mariadbd\"").WaitForExit();
           string output;
-          Assert.Equal(5, server.Install("timeout=1", null, out output, slow));
+          Assert.Equal(5, server.Install("timeout=2", null, out output, slow));
           Assert.Contains("Starting service.\nError installing the MySQL service: {0}\nConfiguration finished.\n", output.Replace("\r", ""));
           // The console gave up the wait while the server was still starting.
           Assert.Equal(ServiceControllerStatus.StartPending, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
