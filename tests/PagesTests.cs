@@ -1,9 +1,11 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
+using System.ServiceProcess;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using WexInstaller;
 using WexInstaller.Core;
 using WexInstaller.Plugins;
@@ -19,13 +21,71 @@ namespace Tests
       return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
-    // A server controller with an owner in its first state (a new configuration) and a service name.
-    static ServerConfigurationController Controller()
+    static ServerConfigurationController Server
     {
-      var controller = new ServerConfigurationController { ServiceName = "WexPagesTest" };
-      typeof(ProductConfigurationController).GetProperty("Owner")
-        .SetValue(controller, FormatterServices.GetUninitializedObject(typeof(Product)));
-      return controller;
+      get { return (ServerConfigurationController)ProductManager.GetProductById(ServerProduct.Id).Controller; }
+    }
+
+    static T Page<T>(WizardForm window)
+    {
+      return (T)(object)Field<Panel>(window, "host").Controls[0];
+    }
+
+    static Button Button(WizardForm window, string text)
+    {
+      return window.Controls.OfType<Button>().First(b => b.Text == text);
+    }
+
+    static bool Click(WizardForm window, string text)
+    {
+      Assert.True(Button(window, text).Enabled, text);
+      Button(window, text).PerformClick();
+      return true;
+    }
+
+    // Runs WexInstaller.exe's Main for the server on the UI thread; a timer runs each step until it returns true, then
+    // closes the window. Returns the events the window listed.
+    static string[] Wizard(params Func<WizardForm, bool>[] steps)
+    {
+      Exception error = null;
+      string[] events = null;
+      OnUiThread(() =>
+      {
+        int next = 0;
+        DateTime end = DateTime.Now.AddMinutes(2);
+        var timer = new Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+          WizardForm window = Application.OpenForms.OfType<WizardForm>().FirstOrDefault();
+          if (window == null || next == steps.Length) return;
+          try
+          {
+            if (steps[next](window)) next++;
+            else if (DateTime.Now > end) throw new System.TimeoutException("step " + next);
+          }
+          catch (Exception ex)
+          {
+            error = ex;
+            next = steps.Length;
+          }
+          if (next == steps.Length)
+          {
+            events = Field<ListBox>(window, "eventsList").Items.Cast<string>().ToArray();
+            window.Close();
+          }
+        };
+        timer.Start();
+        Assert.Equal(0, typeof(WizardForm).Assembly.EntryPoint.Invoke(null, new object[] { new[] { ServerProduct.Id } }));
+        timer.Dispose();
+      });
+      if (error != null) throw new Exception("wizard step failed", error);
+      return events;
+    }
+
+    static bool Finished(WizardForm window)
+    {
+      string last = Field<ListBox>(window, "eventsList").Items.Cast<string>().LastOrDefault();
+      return last != null && last.StartsWith("Finished");
     }
 
     static void OnUiThread(Action action)
@@ -102,16 +162,17 @@ namespace Tests
     }
 
     [Fact]
-    public void UserPanelRefusesRootAtLocalhostAndDuplicates()
+    public void UserPanelAddsEditsAndRemovesUsersButRefusesRootAtLocalhostAndDuplicates()
     {
-      int added = -1;
+      string[] left = null;
       string boxes = TestSupport.RunAnsweringMessageBoxes(() =>
       {
         var panel = new ServerConfigUserPanel(new ServerConfigurationController());
         var form = new Form { ClientSize = panel.Size };
         form.Controls.Add(panel);
         form.Show();
-        string[] users = { "root", "localhost", "bob", "%", "bob", "%" };
+        // Each dialog in turn gets a name and a host; the edit (the last) keeps the password it shows.
+        string[] users = { "root", "localhost", "bob", "%", "bob", "%", "ann", "localhost", "eve", "%" };
         int next = 0;
         var timer = new Timer { Interval = 100 };
         timer.Tick += (s, e) =>
@@ -120,51 +181,125 @@ namespace Tests
           if (dialog == null || !dialog.Visible) return;
           Field<TextBox>(dialog, "usernameTextBox").Text = users[next++];
           Field<ComboBox>(dialog, "hostComboBox").SelectedIndex = users[next++] == "%" ? 0 : 1;
-          Field<TextBox>(dialog, "passwordTextBox").Text = Field<TextBox>(dialog, "confirmPasswordTextBox").Text = "secret1";
+          if (next < users.Length)
+            Field<TextBox>(dialog, "passwordTextBox").Text = Field<TextBox>(dialog, "confirmPasswordTextBox").Text = "secret1";
           Field<Button>(dialog, "okButton").PerformClick();
         };
         timer.Start();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
           Field<Button>(panel, "addMappingButton").PerformClick();
+        ListView list = Field<ListView>(panel, "addEditUsersListView");
+        Func<string, ListViewItem> item = name => list.Items.Cast<ListViewItem>().First(it => it.SubItems[1].Text == name);
+        item("ann").Selected = true;
+        Field<Button>(panel, "editMappingButton").PerformClick();
+        item("bob").Selected = true;
+        Field<Button>(panel, "removeMappingButton").PerformClick();
         timer.Dispose();
-        added = Field<ListView>(panel, "addEditUsersListView").Items.Count;
+        left = list.Items.Cast<ListViewItem>().Select(it => it.SubItems[1].Text + "@" + it.SubItems[2].Text + " " + (it.Tag as ServerUser).Password).ToArray();
         form.Close();
       });
-      Assert.Equal(1, added);
+      Assert.Equal(new[] { "eve@% secret1" }, left);
       Assert.Contains("'root'", boxes);
       Assert.Contains("already", boxes.Split('\n')[1]);
     }
 
     [Fact]
-    public void WindowEnablesNextByPageAndAddsTheLogsPage()
+    public void StartRefusesAProductItDoesNotKnow()
     {
-      OnUiThread(() =>
+      using (new ServerProduct())
       {
-        var controller = Controller();
-        var window = new WizardForm(controller);
-        window.Show();
-        Button next = window.Controls.OfType<Button>().First(b => b.Text == "Next >");
-        var first = (ServerConfigLocalMachinePanel)controller.Pages[0];
-        Field<ImageComboBox>(first, "serverConfigTypeComboBox").SelectedIndex = 2;
-        Assert.Equal(ServerInstallationType.Dedicated, controller.ServerInstallType);
-        Field<CheckBox>(first, "advancedCheckBox").Checked = true;
-        Assert.Equal("1 / 4", Field<Label>(first, "stepNumberLabel").Text);
-        Assert.Equal(4, Field<System.Collections.IList>(window, "pages").Count);
-        next.PerformClick();
-        var users = (ServerConfigUserPanel)controller.Pages[1];
-        Assert.True(users.Parent != null && users.Parent.Visible);
-        Field<TextBox>(users, "rootPassword").Text = "abc";
-        Field<TextBox>(users, "rootPasswordRepeat").Text = "abc";
-        Assert.False(next.Enabled);
-        Field<TextBox>(users, "rootPassword").Text = Field<TextBox>(users, "rootPasswordRepeat").Text = "secret1";
-        Field<TextBox>(users, "rootPasswordRepeat").Text = "secret2";
-        Assert.False(next.Enabled);
-        Field<TextBox>(users, "rootPasswordRepeat").Text = "secret1";
-        Assert.True(next.Enabled);
-        Field<CheckBox>(first, "advancedCheckBox").Checked = false;
-        Assert.Equal(3, Field<System.Collections.IList>(window, "pages").Count);
-        window.Close();
-      });
+        string output;
+        Assert.Equal(1, TestSupport.Run(Path.Combine(TestSupport.Repo, "002_WexInstaller", "bin", "Debug", "WexInstaller.exe"), "nothing", out output));
+        Assert.Contains("Usage: WexInstaller.exe <product-id>", output);
+      }
+    }
+
+    // The package installed by the Windows Installer stand-in alone: the server is installed but not configured.
+    [Fact]
+    public void WizardPassesTheChoicesAndExecuteConfiguresTheServerAsTheConsoleDoes()
+    {
+      using (var server = new ServerProduct())
+      {
+        string output;
+        Assert.Equal(0, TestSupport.Run(Path.Combine(TestSupport.Repo, "stubs", "HostTools", "bin", "Debug", "HostTools.exe"), String.Format(
+          "msiexec /i \"{0}/packages/server-5.6.10.msi\" /qn INSTALLDIR=\"{1}/MySQL Server 5.6/\" DATADIR=\"{2}/\"", server.Served, server.Root, ServerProduct.DataDir), out output));
+        string[] events = Wizard(w =>
+        {
+          var first = Page<ServerConfigLocalMachinePanel>(w);
+          Assert.All(first.Controls.OfType<PictureBox>(), p => Assert.NotNull(p.Image));
+          Field<ImageComboBox>(first, "serverConfigTypeComboBox").SelectedIndex = 2;
+          Assert.Equal(ServerInstallationType.Dedicated, Server.ServerInstallType);
+          Field<TextBox>(first, "portNumberEdit").Text = server.Port.ToString();
+          Field<CheckBox>(first, "advancedCheckBox").Checked = true;
+          Assert.Equal("1 / 4", Field<Label>(first, "stepNumberLabel").Text);
+          return Click(w, "Next >");
+        }, w =>
+        {
+          var users = Page<ServerConfigUserPanel>(w);
+          Assert.Equal("2 / 4", Field<Label>(users, "stepNumberLabel").Text);
+          TextBox password = Field<TextBox>(users, "rootPassword"), repeat = Field<TextBox>(users, "rootPasswordRepeat");
+          password.Text = repeat.Text = "abc";
+          Assert.False(Button(w, "Next >").Enabled);
+          password.Text = "Secr3t";
+          Assert.False(Button(w, "Next >").Enabled);
+          repeat.Text = "Secr3t";
+          return Click(w, "Next >");
+        }, w =>
+        {
+          Assert.Equal("MySQL56", Field<TextBox>(Page<ServerConfigServicePanel>(w), "serviceNameEdit").Text);
+          return Click(w, "Next >");
+        }, w =>
+        {
+          Assert.Equal("4 / 4", Field<Label>(Page<ServerConfigAdvanceOptionsPanel>(w), "stepNumberLabel").Text);
+          return Click(w, "Execute");
+        }, Finished);
+        Assert.Equal(server.Port, Server.Port);
+        foreach (string e in new[] { "Progress: Service started.", "Progress: Firewall configuration succeeded.", "Milestone: Successfully configured Start menu shortcut." })
+          Assert.Contains(e, events);
+        Assert.Contains(events, e => e.StartsWith("Error: Error configuring security settings: "));
+        string ini = File.ReadAllText(ServerProduct.Ini);
+        Assert.Contains("# ServerType=Dedicated\n", ini);
+        Assert.Contains("port=" + server.Port + "\n", ini);
+        Assert.Contains("slow_query_log=1\n", ini);
+        Assert.Equal(ServiceControllerStatus.Running, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
+      }
+    }
+
+    [Fact]
+    public void UpgradePageTakesTheRootPasswordAndExecuteRunsTheUpgradeTool()
+    {
+      using (var server = new ServerProduct())
+      {
+        string output;
+        server.Install("", null, out output);
+        using (var c = new MySqlConnector.MySqlConnection("server=127.0.0.1;user id=root;port=" + server.Port))
+        {
+          c.Open();
+          new MySqlConnector.MySqlCommand("ALTER USER 'root'@'localhost' IDENTIFIED BY 'Secr3t'", c).ExecuteNonQuery();
+        }
+        new MySQLServiceControlManager().Stop(ServerProduct.Service);
+        server.WriteManifest("5.6.11");
+        string[] events = Wizard(w =>
+        {
+          Page<ServerReconfigOptionsPanel>(w).Controls.OfType<TextBox>().Single().Text = "Secr3t";
+          return Click(w, "Execute");
+        }, Finished);
+        Assert.Contains("Milestone: Phase 8/8: Running 'FLUSH PRIVILEGES'", events);
+        Assert.Contains("Milestone: Success running mysql_upgrade.", events);
+        Assert.Equal(ServiceControllerStatus.Running, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
+      }
+    }
+
+    [Fact]
+    public void ServicePageSuggestsAFreeServiceName()
+    {
+      using (new ServerProduct())
+      {
+        Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MySQL56").Dispose();
+        Assert.True(ProductManager.Load(false));
+        OnUiThread(() => Assert.Equal("MySQL56_1", Field<TextBox>(new ServerConfigServicePanel(Server), "serviceNameEdit").Text));
+        Assert.Equal("MySQL56_1", Server.ServiceName);
+      }
     }
   }
 }

@@ -21,7 +21,6 @@ namespace WexInstaller
         Console.Error.WriteLine("Usage: WexInstaller.exe <product-id>, a product of the manifest that has a configuration controller.");
         return 1;
       }
-      product.Controller.Initialize(false);
       Application.EnableVisualStyles();
       Application.Run(new WizardForm(product.Controller));
       return 0;
@@ -48,7 +47,8 @@ namespace WexInstaller
       Text = controller.Owner.Title;
       ClientSize = new Size(640, 530);
       host.Bounds = new Rectangle(0, 0, 640, 490);
-      eventsList.Bounds = new Rectangle(20, 20, 526, 450);
+      eventsList.Bounds = new Rectangle(20, 20, 600, 450);
+      eventsList.HorizontalScrollbar = true;
       AddButton(backButton, "< Back", 374, (s, e) => ShowPage(current - 1));
       AddButton(nextButton, "Next >", 459, (s, e) => { if (pages[current].Next()) ShowPage(current + 1); });
       AddButton(executeButton, "Execute", 544, Execute);
