@@ -22,8 +22,8 @@ namespace Tests
   public class ControllerTests
   {
     // A ServerProduct beside the sample-database product ("examples" controller), whose package holds in its
-    // "Sample Databases" folder a folder for each name given (<name>-schema.sql, <name>-data.sql) and one holding a
-    // data script alone.
+    // "Sample Databases" folder a folder for each name given (<name>-schema.sql making database <name> with table t,
+    // <name>-data.sql adding two rows) and one holding a data script alone (making database notes).
     const string Samples = "wex-samples", SamplesCode = "{C0DE0000-0000-0000-0000-0000000000B1}", SamplesUpgrade = "{0C0DE000-0000-0000-0000-0000000000B1}";
 
     static ServerProduct WithSamples(params string[] names)
@@ -32,9 +32,11 @@ namespace Tests
         "subPath=\"Samples\" registryKey=\"SOFTWARE\\WexSamplesTest\" controller=\"examples\" controllerVersion=\"1\"><Feature name=\"SAMPLES\"/></Product>", Samples, SamplesUpgrade));
       using (ZipArchive zip = ZipFile.Open(Path.Combine(server.Served, "packages", "samples.msi"), ZipArchiveMode.Create))
       {
-        foreach (string script in names.SelectMany(n => new[] { n + "/" + n + "-schema.sql", n + "/" + n + "-data.sql" }).Concat(new[] { "notes/notes-data.sql" }))
-          using (var w = new StreamWriter(zip.CreateEntry("SAMPLES/Sample Databases/" + script).Open()))
-            w.Write("SELECT 1;");
+        var scripts = names.SelectMany(n => new[] { new[] { n + "/" + n + "-schema.sql", "CREATE DATABASE " + n + ";\nUSE " + n + ";\nCREATE TABLE t (v int);\n" },
+                                                    new[] { n + "/" + n + "-data.sql", "INSERT INTO t VALUES (1), (2);\n" } });
+        foreach (string[] script in scripts.Concat(new[] { new[] { "notes/notes-data.sql", "CREATE DATABASE notes;\n" } }))
+          using (var w = new StreamWriter(zip.CreateEntry("SAMPLES/Sample Databases/" + script[0]).Open()))
+            w.Write(script[1]);
         using (var w = new StreamWriter(zip.CreateEntry("package.xml").Open()))
           w.Write(String.Format("<Package ProductCode=\"{0}\" UpgradeCode=\"{1}\" Name=\"Samples\" Version=\"1.0.0\"><Feature Name=\"SAMPLES\"/>" +
             "<Registry Key=\"SOFTWARE\\WexSamplesTest\" Name=\"Sample Databases\" Value=\"[INSTALLDIR]Sample Databases\"/></Package>", SamplesCode, SamplesUpgrade));
@@ -65,9 +67,22 @@ namespace Tests
         string output;
         Assert.Equal(0, TestSupport.Run(Path.Combine(TestSupport.Repo, "stubs", "HostTools", "bin", "Debug", "HostTools.exe"), String.Format(
           "msiexec /i \"{0}\" /qn \"INSTALLDIR={1}/MySQL Server 5.6/\" \"DATADIR={2}/\"", Path.Combine(server.Served, "packages", "server-5.6.10.msi"), server.Root, ServerProduct.DataDir), out output));
-        // Found, so the scan goes on to the installed server that PostAction found (with none it ends silently), whose
-        // IsRunning compares the process image with a Windows path and is false on this host.
+        // Found, so the scan goes on to the installed server that PostAction found (with none it ends silently), which
+        // was never started.
         Assert.Contains("Scanning optional test card products for sample schemas.\nThe MySQL Server is not running.  Language-specific examples for other languages will not work.\nConfiguration finished.\n", InstallSamples(5));
+      }
+    }
+
+    [Fact]
+    public void SamplesInstalledWithTheServerRunTheirScriptsOnIt()
+    {
+      using (var server = WithSamples("world", "sakila"))
+      {
+        string output;
+        Assert.Equal(0, server.Install("", null, out output, null, " --product=" + Samples));
+        foreach (string name in new[] { "world", "sakila" })
+          Assert.Equal(2L, ServerTests.Scalar(server.Port, "SELECT COUNT(*) FROM " + name + ".t"));
+        Assert.Equal(0L, ServerTests.Scalar(server.Port, "SELECT COUNT(*) FROM information_schema.schemata WHERE schema_name = 'notes'"));
       }
     }
 

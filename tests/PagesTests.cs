@@ -243,8 +243,18 @@ namespace Tests
           password.Text = "Secr3t";
           Assert.False(Button(w, "Next >").Enabled);
           repeat.Text = "Secr3t";
-          return Click(w, "Next >");
+          w.BeginInvoke((Action)(() => Field<Button>(users, "addMappingButton").PerformClick()));
+          return true;
         }, w =>
+        {
+          var dialog = Application.OpenForms.OfType<MySQLUserDetailsPromptDialog>().FirstOrDefault();
+          if (dialog == null || !dialog.Visible) return false;
+          Field<TextBox>(dialog, "usernameTextBox").Text = "carol";
+          Field<ComboBox>(dialog, "hostComboBox").SelectedIndex = 1;
+          Field<TextBox>(dialog, "passwordTextBox").Text = Field<TextBox>(dialog, "confirmPasswordTextBox").Text = "C4rolPass";
+          Field<Button>(dialog, "okButton").PerformClick();
+          return true;
+        }, w => Field<ListView>(Page<ServerConfigUserPanel>(w), "addEditUsersListView").Items.Count == 1 && Click(w, "Next >"), w =>
         {
           Assert.Equal("MySQL56", Field<TextBox>(Page<ServerConfigServicePanel>(w), "serviceNameEdit").Text);
           return Click(w, "Next >");
@@ -256,7 +266,10 @@ namespace Tests
         Assert.Equal(server.Port, Server.Port);
         foreach (string e in new[] { "Progress: Service started.", "Progress: Firewall configuration succeeded.", "Milestone: Successfully configured Start menu shortcut." })
           Assert.Contains(e, events);
-        Assert.Contains(events, e => e.StartsWith("Error: Error configuring security settings: "));
+        Assert.Contains(events, e => e.Contains("User account added"));
+        Assert.DoesNotContain(events, e => e.StartsWith("Error"));
+        Assert.Throws<MySqlConnector.MySqlException>(() => ServerTests.Scalar(server.Port, "SELECT 1", "root", ""));
+        Assert.Equal("carol@localhost", ServerTests.Scalar(server.Port, "SELECT CURRENT_USER()", "carol", "C4rolPass"));
         string ini = File.ReadAllText(ServerProduct.Ini);
         Assert.Contains("# ServerType=Dedicated\n", ini);
         Assert.Contains("port=" + server.Port + "\n", ini);
@@ -272,11 +285,6 @@ namespace Tests
       {
         string output;
         server.Install("", null, out output);
-        using (var c = new MySqlConnector.MySqlConnection("server=127.0.0.1;user id=root;port=" + server.Port))
-        {
-          c.Open();
-          new MySqlConnector.MySqlCommand("ALTER USER 'root'@'localhost' IDENTIFIED BY 'Secr3t'", c).ExecuteNonQuery();
-        }
         new MySQLServiceControlManager().Stop(ServerProduct.Service);
         server.WriteManifest("5.6.11");
         string[] events = Wizard(w =>

@@ -82,11 +82,12 @@ namespace Tests
       return TestSupport.Run(ConsoleExe, args + " --nowait", out output, pathFirst);
     }
 
-    // Installs and configures the server with the given config options (root password given) and users.
-    public int Install(string config, string users, out string output, string pathFirst = null)
+    // Installs and configures the server with the given config options (root password given) and users, and any
+    // further arguments.
+    public int Install(string config, string users, out string output, string pathFirst = null, string more = "")
     {
-      return Console(String.Format("--action=install --type=Custom --product={0} --config={0}:passwd=Secr3t;port={1};{2}{3}", Id, Port, config,
-        users == null ? "" : " --user=" + Id + ":" + users), out output, pathFirst);
+      return Console(String.Format("--action=install --type=Custom --product={0} --config={0}:passwd=Secr3t;port={1};{2}{3}{4}", Id, Port, config,
+        users == null ? "" : " --user=" + Id + ":" + users, more), out output, pathFirst);
     }
 
     // The values of an attribute in the extra <Product> entries.

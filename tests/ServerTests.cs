@@ -105,7 +105,7 @@ namespace Tests
 
     // The console's server jobs (install + configure, existing data directory, refusals, list, upgrade, remove), run
     // as the README runs them over a ServerProduct.
-    static object Scalar(int port, string sql, string user = "root", string password = "")
+    internal static object Scalar(int port, string sql, string user = "root", string password = "Secr3t")
     {
       using (var c = new MySqlConnection(String.Format("server=127.0.0.1;port={0};user id={1};password={2}", port, user, password)))
       {
@@ -120,14 +120,13 @@ namespace Tests
     }
 
     [Fact]
-    public void InstallWritesIniStartsServiceOpensFirewallAndUpdatesShortcut()
+    public void InstallWritesIniStartsServiceSetsRootPasswordAddsUsersOpensFirewallAndUpdatesShortcut()
     {
       using (var server = new ServerProduct())
       {
         string output;
-        // 5: MariaDB keeps mysql.user as a view, so the given root-password UPDATE reports the server's error.
-        Assert.Equal(5, server.Install("openfirewall=true;generallog=true;servertype=server", "name=bob;host=localhost;role=DBA;password=B0bPass", out output));
-        foreach (string e in new[] { "Service started.", "Firewall configuration succeeded.", "Error configuring security settings: ", "Successfully configured Start menu shortcut.", "Configuration finished." })
+        Assert.Equal(0, server.Install("openfirewall=true;generallog=true;servertype=server", "name=bob;host=localhost;role=DBA;password=B0bPass", out output));
+        foreach (string e in new[] { "Service started.", "Firewall configuration succeeded.", "User account added", "Successfully configured Start menu shortcut.", "Configuration finished." })
           Assert.Contains(e, output);
         string ini = File.ReadAllText(ServerProduct.Ini);
         Assert.Contains("# ServerType=Server\n", ini);
@@ -135,6 +134,10 @@ namespace Tests
         Assert.Equal(server.Port.ToString(), Scalar(server.Port, "SELECT @@port").ToString());
         Assert.Equal("100", Scalar(server.Port, "SELECT @@max_connections").ToString());
         Assert.Equal("1", Scalar(server.Port, "SELECT @@general_log").ToString());
+        // Root takes the new password only, and bob has the DBA role's grants.
+        Assert.Throws<MySqlException>(() => Scalar(server.Port, "SELECT 1", "root", ""));
+        Assert.Equal("GRANT ALL PRIVILEGES ON *.* TO `bob`@`localhost` IDENTIFIED BY PASSWORD '" + Scalar(server.Port, "SELECT PASSWORD('B0bPass')") + "' WITH GRANT OPTION",
+                     Scalar(server.Port, "SHOW GRANTS", "bob", "B0bPass"));
         Assert.Contains("--defaults-file=\"" + ServerProduct.Ini + "\" MySQL56", new MySQLServiceControlManager().BinaryPath(ServerProduct.Service));
         Assert.Contains("port=" + server.Port + "\tprofile=ALL\tname=MySQL56", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost", "firewall.rules")));
         Assert.Contains("Arguments=\"--defaults-file=" + ServerProduct.Ini + "\" \"-uroot\"", File.ReadAllText(ServerProduct.Link));
@@ -148,13 +151,11 @@ namespace Tests
       {
         string output;
         server.Install("", null, out output);
-        Scalar(server.Port, "ALTER USER 'root'@'localhost' IDENTIFIED BY 'Secr3t'");
         Assert.Equal(0, ServerProduct.Console("--action=remove --product=" + ServerProduct.Id, out output));
         Assert.True(Directory.Exists(ServerProduct.DataDir));
-        server.Install("existingpasswd=Secr3t", "name=bob;host=localhost;role=DBA;password=B0bPass", out output);
+        Assert.Equal(0, server.Install("existingpasswd=Secr3t", "name=bob;host=localhost;role=DBA;password=B0bPass", out output));
         Assert.Contains("User account added", output);
-        Assert.Equal("GRANT ALL PRIVILEGES ON *.* TO `bob`@`localhost` IDENTIFIED BY PASSWORD '" + Scalar(server.Port, "SELECT PASSWORD('B0bPass')", "bob", "B0bPass") + "' WITH GRANT OPTION",
-                     Scalar(server.Port, "SHOW GRANTS", "bob", "B0bPass"));
+        Assert.Equal("bob@localhost", Scalar(server.Port, "SELECT CURRENT_USER()", "bob", "B0bPass"));
       }
     }
 
