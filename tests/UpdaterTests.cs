@@ -98,10 +98,37 @@ namespace Tests
                    TestSupport.RunAnsweringMessageBoxes(() => form = new WexInstallerUpdater.MainForm("1.0")));
       Assert.True(form.IsDisposed);
 
+      File.WriteAllText(manifest, "<ProductManifest><UpdateVersion>");
+      Assert.Equal("There was an error loading the MySQL Installer product cache\n",
+                   TestSupport.RunAnsweringMessageBoxes(() => form = new WexInstallerUpdater.MainForm("1.0")));
+      Assert.True(form.IsDisposed);
+
       Serve("update.msi");
       WriteManifest(String.Format("http://127.0.0.1:{0}/update.msi", server.Port), "0000");
       string messages = TestSupport.RunAnsweringMessageBoxes(() => Application.Run(new WexInstallerUpdater.MainForm("1.0")));
       Assert.Equal("Update download failed security check\n", messages);
+      Assert.Equal("", Calls);
+    }
+
+    [Fact]
+    public void FailedDownloadOrMirrorListShowsItsMessageAndCloses()
+    {
+      const string failed = "There was an error downloading the update.  Please contact support.\n";
+      WriteManifest(String.Format("http://127.0.0.1:{0}/missing.msi", server.Port), "");
+      Assert.Equal(failed, TestSupport.RunAnsweringMessageBoxes(() => Application.Run(new WexInstallerUpdater.MainForm("1.0"))));
+
+      // The mirror list's host cannot be reached.
+      WriteManifest("update.msi", Serve("mirrors/a/update.msi"));
+      System.Net.IWebProxy proxy = System.Net.WebRequest.DefaultWebProxy;
+      System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:1");
+      try
+      {
+        Assert.Equal(failed, TestSupport.RunAnsweringMessageBoxes(() => Application.Run(new WexInstallerUpdater.MainForm("1.0"))));
+      }
+      finally
+      {
+        System.Net.WebRequest.DefaultWebProxy = proxy;
+      }
       Assert.Equal("", Calls);
     }
   }

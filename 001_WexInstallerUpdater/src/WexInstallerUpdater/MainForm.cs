@@ -54,9 +54,8 @@ namespace WexInstallerUpdater
         XmlRootAttribute xRoot = new XmlRootAttribute();
         xRoot.ElementName = "ProductManifest";
         XmlSerializer serializer = new XmlSerializer(typeof(ProductManifest));
-        TextReader reader = new StreamReader(file);
-        manifest = (ProductManifest)serializer.Deserialize(reader);
-        reader.Close();
+        using (TextReader reader = new StreamReader(file))
+          manifest = (ProductManifest)serializer.Deserialize(reader);
       }
       catch (Exception)
       {
@@ -74,7 +73,9 @@ namespace WexInstallerUpdater
         Close();
         return;
       }
-      tempFile = Path.GetTempFileName().Replace(".tmp", extension);
+      tempFile = Path.GetTempFileName();
+      File.Delete(tempFile);
+      tempFile = tempFile.Replace(".tmp", extension);
 
       webClient = new MirroredWebClient();
       webClient.DownloadProgressChanged += client_DownloadProgressChanged;
@@ -110,6 +111,7 @@ namespace WexInstallerUpdater
 
       if (e.Error != null)
       {
+        client_DownloadFailed(sender, e);
         return;
       }
 
@@ -276,7 +278,11 @@ namespace WexInstallerUpdater
 
     private void DownloadMirrorCompleted(object sender, DownloadStringCompletedEventArgs e)
     {      
-      if (e.Error != null) throw e.Error;
+      if (e.Error != null)
+      {
+        OnDownloadFailed(e.Error);
+        return;
+      }
       string result = e.Result;
       request requestResult;
 
