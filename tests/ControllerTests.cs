@@ -67,9 +67,13 @@ namespace Tests
         string output;
         Assert.Equal(0, TestSupport.Run(Path.Combine(TestSupport.Repo, "stubs", "HostTools", "bin", "Debug", "HostTools.exe"), String.Format(
           "msiexec /i \"{0}\" /qn \"INSTALLDIR={1}/MySQL Server 5.6/\" \"DATADIR={2}/\"", Path.Combine(server.Served, "packages", "server-5.6.10.msi"), server.Root, ServerProduct.DataDir), out output));
-        // Found, so the scan goes on to the installed server that PostAction found (with none it ends silently), which
-        // was never started.
+        // Found, so the scan goes on to the installed server (with none it ends silently), which was never started.
         Assert.Contains("Scanning optional test card products for sample schemas.\nThe MySQL Server is not running.  Language-specific examples for other languages will not work.\nConfiguration finished.\n", InstallSamples(5));
+        // The same when the configuration runs before PostAction.
+        InstallerConfiguration.Load();
+        Assert.True(ProductManager.Load(false));
+        Assert.Contains("The MySQL Server is not running.  Language-specific examples for other languages will not work.",
+                        ConfigureAndWait(ProductManager.GetProductById(Samples).Controller).Select(e => e.Details));
       }
     }
 

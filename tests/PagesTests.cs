@@ -229,6 +229,12 @@ namespace Tests
           Assert.All(first.Controls.OfType<PictureBox>(), p => Assert.NotNull(p.Image));
           Field<ImageComboBox>(first, "serverConfigTypeComboBox").SelectedIndex = 2;
           Assert.Equal(ServerInstallationType.Dedicated, Server.ServerInstallType);
+          // Without TCP/IP a bad port does not hold Next back.
+          Field<TextBox>(first, "portNumberEdit").Text = "abc";
+          Field<CheckBox>(first, "enableTCPIP").Checked = false;
+          Assert.True(Button(w, "Next >").Enabled);
+          Field<CheckBox>(first, "enableTCPIP").Checked = true;
+          Assert.False(Button(w, "Next >").Enabled);
           Field<TextBox>(first, "portNumberEdit").Text = server.Port.ToString();
           Field<CheckBox>(first, "advancedCheckBox").Checked = true;
           Assert.Equal("1 / 4", Field<Label>(first, "stepNumberLabel").Text);
@@ -256,7 +262,11 @@ namespace Tests
           return true;
         }, w => Field<ListView>(Page<ServerConfigUserPanel>(w), "addEditUsersListView").Items.Count == 1 && Click(w, "Next >"), w =>
         {
-          Assert.Equal("MySQL56", Field<TextBox>(Page<ServerConfigServicePanel>(w), "serviceNameEdit").Text);
+          TextBox name = Field<TextBox>(Page<ServerConfigServicePanel>(w), "serviceNameEdit");
+          Assert.Equal("MySQL56", name.Text);
+          name.Text = "  ";
+          Assert.False(Button(w, "Next >").Enabled);
+          name.Text = "MySQL56";
           return Click(w, "Next >");
         }, w =>
         {

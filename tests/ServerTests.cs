@@ -164,6 +164,7 @@ namespace Tests
     [InlineData("removedatadir=true", null, "Invalid configuration option 'removedatadir' supplied for install action.")]
     [InlineData("existingpasswd=Secr3t", null, "Config value existingpasswd was supplied but no existing data directory was found")]
     [InlineData("", "name=bob;host=localhost;role=DBA;password=abc", "Invalid user specified.")]
+    [InlineData("", "name=bob;host=localhost;role=Nobody;password=B0bPass", "Error invalid user specified. bob@localhost as Nobody")]
     public void BadServerOptionsAreRefusedBeforeInstalling(string config, string users, string message)
     {
       using (var server = new ServerProduct())

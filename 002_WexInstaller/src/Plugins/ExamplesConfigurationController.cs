@@ -126,6 +126,7 @@ namespace WexInstaller.Plugins
             }
 
             // Find MySQL Server...
+            if (GetOwningCatalogsAndRelatedServerProducts()) GetInstalledServers();
             if (!GetRunningServers()) return;
 
             // Use the first server object we find that is running.  Get its connection string.
@@ -155,8 +156,7 @@ namespace WexInstaller.Plugins
         public override void PostAction()
         {
             // PostAction fills owningCatalogs, relatedServers and installedServers;
-            // BackgroundConfigure depends on installedServers being set here, otherwise
-            // GetRunningServers returns false without reporting anything.
+            // BackgroundConfigure fills them again, since it may run first.
             if (!GetOwningCatalogsAndRelatedServerProducts()) return;
             if (!GetInstalledServers()) return;
             CurrentState = ConfigState.ConfigurationComplete;
@@ -307,6 +307,7 @@ namespace WexInstaller.Plugins
 
                             // Read the schema file...may have multiple statements...
                             string query = reader.ReadToEnd();
+                            reader.Close();
 
                             // Run the queries...
                             script.Query = query;
@@ -321,6 +322,7 @@ namespace WexInstaller.Plugins
                                 // value, so no byte in the file is rejected or replaced.
                                 reader = new StreamReader(db.DataFile, Encoding.GetEncoding(28591));
                                 query = reader.ReadToEnd();
+                                reader.Close();
 
                                 // Run the queries...
                                 script.Query = query;
@@ -350,7 +352,7 @@ namespace WexInstaller.Plugins
         {
             installedServers = new List<Product>();
             // Throws if relatedServers is null, so GetOwningCatalogsAndRelatedServerProducts has
-            // to succeed first, as PostAction ensures.
+            // to succeed first, as PostAction and BackgroundConfigure ensure.
             foreach (Product prod in relatedServers)
             {
                 if (prod.Installed)

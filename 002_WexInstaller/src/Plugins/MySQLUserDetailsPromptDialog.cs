@@ -349,7 +349,7 @@ namespace WexInstaller.Plugins
 
         private void windowsSecurityVerificationTimer_Tick(object sender, EventArgs e)
         {
-            windowsSecurityVerificationTimer.Dispose();
+            windowsSecurityVerificationTimer.Stop();
             this.winAuthSecurityTokenErrorSign.Visible = this.VerifySecurityTokens();
             this.UpdateOKButton();
 

@@ -159,7 +159,8 @@ namespace WexInstaller.Plugins
         currentPort = 0;
         portTip.SetToolTip(portErrorSign, Properties.Resources.ServerConfigPortInUse);
       }
-      portErrorSign.Visible = currentPort == 0;
+      // Without TCP/IP the port is not used, so it shows no error.
+      portErrorSign.Visible = currentPort == 0 && enableTCPIP.Checked;
       UpdateNextButton();
     }
 

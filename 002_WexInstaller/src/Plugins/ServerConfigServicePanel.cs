@@ -234,11 +234,17 @@ namespace WexInstaller.Plugins
       backgroundWorker.WorkerSupportsCancellation = true;
       backgroundWorker.DoWork += new DoWorkEventHandler(backgroundWorker_DoWork);
       backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker_RunWorkerCompleted);
-      backgroundWorker.RunWorkerAsync();
+      // The worker gets the account as typed; it does not read the text boxes itself.
+      backgroundWorker.RunWorkerAsync(new string[] { customUserUsernameTextBox.Text.Trim(), customUserPasswordTextBox.Text.Trim() });
     }
 
     private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
+      // A check overtaken by a newer one has stale credentials, so its result is dropped.
+      if (sender != backgroundWorker)
+      {
+        return;
+      }
       validatingLabel.Visible = false;
       // RunWorkerCompleted runs on the UI thread that started the worker, so controls can be
       // updated here. DoWork must return a ServiceAccountMissingRequirement value, or this cast
@@ -275,7 +281,8 @@ namespace WexInstaller.Plugins
 
     private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
     {
-      e.Result = Controller.ValidateServiceAccountUser(customUserUsernameTextBox.Text.Trim(), customUserPasswordTextBox.Text.Trim());
+      string[] account = (string[])e.Argument;
+      e.Result = Controller.ValidateServiceAccountUser(account[0], account[1]);
     }
 
     /// <summary>
@@ -295,7 +302,7 @@ namespace WexInstaller.Plugins
       string serviceName = serviceNameEdit.Text.Trim();
 
       // Show the error while naming is wrong
-      serviceErrorSign.Visible = (serviceNameEdit.Text.Length == 0 || !ServiceNameAvailable(serviceName));
+      serviceErrorSign.Visible = (serviceName.Length == 0 || !ServiceNameAvailable(serviceName));
       UpdateNextButton();
     }
 

@@ -270,10 +270,9 @@ namespace WexInstaller.Plugins
             foreach (ListViewItem item in addEditUsersListView.Items)
             {
                 ServerUser user = item.Tag as ServerUser;
-                // When editing, an entry with host "%" also clashes with any user of the same
-                // name, whatever host was entered.
+                // As on add, only the same name on the same host clashes.
                 if (user.Username == userDialog.ServerUser.Username &&
-                    ((user.Host == "%") || (user.Host == userDialog.ServerUser.Host)))
+                    user.Host == userDialog.ServerUser.Host)
                 {
                     // The item being edited always matches itself, so it is skipped.
                     if (item != lvi)

@@ -585,10 +585,11 @@ namespace WexInstaller.Plugins
       if (this.ServiceName != null && ScManager.GetServiceStatus(ServiceName) == ServiceControllerStatus.Running)
       {
         this.ScManager.Stop(ServiceName);
-        if (this.Owner.CurrentState == ProductState.Removing)
-        {
-          this.ScManager.Delete(ServiceName);
-        }
+      }
+      // a removed product's service goes too, whether it was running or not
+      if (this.ServiceName != null && this.Owner.CurrentState == ProductState.Removing && ScManager.ServiceExists(ServiceName))
+      {
+        this.ScManager.Delete(ServiceName);
       }
 
     }
@@ -817,11 +818,11 @@ namespace WexInstaller.Plugins
       if (userArray != null && userArray.Length == 5)
       {
         //validate role
-        Role  roleDefined = this.RolesDefined.Roles.Find(name => name.ID.ToLower() == userArray[0].ToLower());
+        Role  roleDefined = this.RolesDefined == null ? null : this.RolesDefined.Roles.Find(name => name.ID.ToLower() == userArray[0].ToLower());
 
         //validate authentication type
         ServerAuthType authenticationType;
-        if (Enum.TryParse(userArray[1], true, out authenticationType))
+        if (roleDefined != null && Enum.TryParse(userArray[1], true, out authenticationType))
         {
           ServerUser newUser= new ServerUser();
           newUser.UserRole = roleDefined;
@@ -974,9 +975,8 @@ namespace WexInstaller.Plugins
       double lastMilliseconds = INNODB_LOG_FILE_MONITORING_CHECK_LAST_SECONDS * 1000;
 
       bool isChanged = StopInnoDBLogFileMonitoringAndCheckForChanges(ref _innoDBLogFile0Monitor, lastMilliseconds, false);
-      // The second file is checked only when the first shows no recent changes, because of the
-      // short-circuit OR. This means that monitor may not be stopped by this call.
-      isChanged = isChanged || StopInnoDBLogFileMonitoringAndCheckForChanges(ref _innoDBLogFile1Monitor, lastMilliseconds, false);
+      // The second monitor is stopped and checked whatever the first shows.
+      isChanged = StopInnoDBLogFileMonitoringAndCheckForChanges(ref _innoDBLogFile1Monitor, lastMilliseconds, false) || isChanged;
 
       // Recent InnoDB log writes are taken to mean the server is still starting up on slow
       // storage. Any other timeout is reported as unknown, with log tails attached.
@@ -1038,11 +1038,17 @@ namespace WexInstaller.Plugins
       string binaryPathToCheck = binaryPath.ToLowerInvariant();
       foreach (System.Diagnostics.Process aProcess in System.Diagnostics.Process.GetProcesses())
       {
-        // MainModule can throw for processes this user cannot inspect. The comparison is
-        // case-insensitive on the whole path only.
-        if (aProcess.ProcessName.Contains("mysqld") && aProcess.MainModule.FileName.ToLowerInvariant() == binaryPathToCheck)
+        // MainModule throws for processes this user cannot inspect; those are skipped. The
+        // comparison is case-insensitive on the whole path only.
+        try
         {
-          return true;
+          if (aProcess.ProcessName.Contains("mysqld") && aProcess.MainModule.FileName.ToLowerInvariant() == binaryPathToCheck)
+          {
+            return true;
+          }
+        }
+        catch (System.ComponentModel.Win32Exception)
+        {
         }
       }
       return false;
@@ -1269,11 +1275,11 @@ namespace WexInstaller.Plugins
     #region Step 3
     private bool ProcessSecuritySettings()
     {
+      MySqlCommand cmd = new MySqlCommand();
       try
       {
         base.ReportStatus(ConfigurationEventType.Milestone, Resources.ServerConfigEventSecuritySettingsInfo, this.CurrentPercent(0));
         // Set the root pwd.
-        MySqlCommand cmd = new MySqlCommand();
         MySqlConnectionStringBuilder connStr = new MySqlConnectionStringBuilder(string.Format("server=localhost;user id=root;port={0};database=mysql;", this.Template.Port));
         // On a new installation root has no password yet, so the connection is made without one.
         if (!string.IsNullOrEmpty(this.ExistingRootPassword))
@@ -1308,6 +1314,10 @@ namespace WexInstaller.Plugins
       {
         base.ReportError(string.Format(Resources.ServerConfigEventSecuritySettingsError, ex.Message));
         this.processedSecuritySettings = false;
+      }
+      finally
+      {
+        if (cmd.Connection != null) cmd.Connection.Close();
       }
       return this.processedSecuritySettings;
     }
@@ -1407,10 +1417,10 @@ namespace WexInstaller.Plugins
       bool success = true;
       if (this.NewServerUsers.Count > 0)
       {
+        MySqlCommand cmd = new MySqlCommand();
         try
         {
           base.ReportStatus(ConfigurationEventType.Milestone, Resources.ServerConfigEventAddNewUsersInfo, this.CurrentPercent(0));
-          MySqlCommand cmd = new MySqlCommand();
           MySqlConnectionStringBuilder connStr = new MySqlConnectionStringBuilder(string.Format("server=localhost;user id=root;port={0};database=mysql;", this.Template.Port));
           // This connects with the new root password, so it has to run after
           // ProcessSecuritySettings.
@@ -1445,6 +1455,10 @@ namespace WexInstaller.Plugins
         {
           base.ReportStatus(ConfigurationEventType.Milestone, string.Format(Resources.ServerConfigEventAddNewUsersError, ex.Message), 100);
           success = false;
+        }
+        finally
+        {
+          if (cmd.Connection != null) cmd.Connection.Close();
         }
       }
       return success;
