@@ -90,8 +90,45 @@ namespace Tests
       }
     }
 
-    [Fact]
-    public void ServerStartOutlastingItsTimeoutIsCancelledWithNoWait()
+    // Runs the console in a terminal (script) as a person would, typing C at the time-out prompt and Enter at the final
+    // pause; returns its exit code and what it showed.
+    static int ConsoleTypingC(string args, string pathFirst, out string output)
+    {
+      var psi = new ProcessStartInfo("script", "-qfec \"mono '" + ServerProduct.ConsoleExe + "' " + args + "\" /dev/null")
+      {
+        UseShellExecute = false,
+        RedirectStandardInput = true,
+        RedirectStandardOutput = true,
+      };
+      psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+      psi.EnvironmentVariables["PATH"] = pathFirst + ":" + TestSupport.StubsBin + ":" + Environment.GetEnvironmentVariable("PATH");
+      var shown = new System.Text.StringBuilder();
+      Func<string> text = () => { lock (shown) return shown.ToString(); };
+      using (Process p = Process.Start(psi))
+      {
+        StreamReader stdout = p.StandardOutput;
+        var reader = new Thread(() => { int c; while ((c = stdout.Read()) >= 0) lock (shown) shown.Append((char)c); });
+        reader.Start();
+        foreach (var step in new[] { new[] { "press C to cancel", "c" }, new[] { "Press Enter to continue.", "\r" } })
+        {
+          for (int i = 0; i < 600 && !text().Contains(step[0]); i++) Thread.Sleep(100);
+          Thread.Sleep(500);
+          p.StandardInput.Write(step[1]);
+          p.StandardInput.Flush();
+        }
+        bool exited = p.WaitForExit(60000);
+        if (!exited) Process.Start("pkill", "-f " + Path.GetFileName(ServerProduct.ConsoleExe)).WaitForExit();
+        reader.Join();
+        output = text();
+        Assert.True(exited, output);
+        return p.ExitCode;
+      }
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ServerStartOutlastingItsTimeoutIsCancelledWithNoWaitOrByTypingC(bool typeC)
     {
       string slow = TestSupport.NewFolder();
       try
@@ -102,8 +139,12 @@ namespace Tests
           File.WriteAllText(Path.Combine(slow, "mariadbd"), "#!/bin/sh\nsleep 6\nexec /usr/sbin/mariadbd \"$@\"\n");
           Process.Start("chmod", "+x \"" + slow + "/mariadbd\"").WaitForExit();
           string output;
-          Assert.Equal(5, server.Install("timeout=2", null, out output, slow));
-          Assert.Contains("Starting service.\nError installing the MySQL service: {0}\nConfiguration finished.\n", output.Replace("\r", ""));
+          if (typeC)
+            Assert.Equal(5, ConsoleTypingC(String.Format("--action=install --type=Custom --product={0} '--config={0}:passwd=Secr3t;port={1};timeout=2'",
+                                                         ServerProduct.Id, server.Port), slow, out output));
+          else
+            Assert.Equal(5, server.Install("timeout=2", null, out output, slow));
+          Assert.Contains((typeC ? "" : "Starting service.\n") + "Error installing the MySQL service: {0}\nConfiguration finished.\n", output.Replace("\r", ""));
           // The console gave up the wait while the server was still starting.
           Assert.Equal(ServiceControllerStatus.StartPending, new MySQLServiceControlManager().GetServiceStatus(ServerProduct.Service));
         }

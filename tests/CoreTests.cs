@@ -125,6 +125,7 @@ namespace Tests
     [InlineData("--action=install", "Custom setup type requires at least one product argument.")]
     [InlineData("--action=install --type=Nope --product=tool", "Invalid Setup Type supplied.")]
     [InlineData("--action=list stray", "Bad command line input.")]
+    [InlineData("--action=list --mos=user=alice,secret", "Invalid MOS credentials")]
     public void HelpAndUsageErrorsExitOneWithHelp(string args, string message)
     {
       Assert.Contains(message, Run(args, 1));
@@ -172,6 +173,10 @@ namespace Tests
       Assert.True(Has("Tool", "main.txt") && Has("Tool", "docs.txt"));
       Assert.False(Has("Tool", "hidden.txt"));
       Assert.False(InstalledCode(Packages[2][1]));
+      Run("--action=install --product=tool:MAIN,HIDDEN", 0);
+      Assert.True(Has("Tool", "main.txt") && Has("Tool", "docs.txt") && Has("Tool", "hidden.txt"));
+      // A product without a configuration controller takes no config values.
+      Assert.Contains("Error invalid config argument foo=bar", Run("--action=install --product=extra --config=extra:foo=bar", 1));
     }
 
     [Fact]
@@ -221,16 +226,18 @@ namespace Tests
     {
       Assert.Contains("MOS Credentials are required", Run("--action=install --product=pro --mos=user=alice,pass=wrong", 2));
       Assert.False(InstalledCode(Packages[3][1]));
-      Assert.Contains("Login to MOS was successful", Run("--action=install --product=pro --mos=user=alice,pass=secret", 0));
+      Assert.Contains("Login to MOS was successful", Run("--action=install --product=pro --mos=user=alice;pass=secret", 0));
       Assert.True(InstalledCode(Packages[3][1]) && Has("Pro", "main.txt"));
     }
 
     [Fact]
     public void FailedInstallerRunExitsFour()
     {
-      File.WriteAllText(Path.Combine(served, "packages", "extra.msi"), "not a package");
+      // The first of the two products fails, the second installs.
+      File.WriteAllText(Path.Combine(served, "packages", "tool.msi"), "not a package");
       Run("--action=install --type=Full", 4);
-      Assert.False(InstalledCode(Packages[2][1]));
+      Assert.False(InstalledCode(Packages[0][1]));
+      Assert.True(InstalledCode(Packages[2][1]));
     }
 
     // Update: same major.minor, newer build; StatusUpgrade: newer major or minor; none when the installed one is as new.

@@ -248,13 +248,11 @@ namespace WexInstallerConsole
         private void ParseMos(string option)
         {
             // Being parsed manually for now due to usability issues in Options.cs 
-            string[] OA = option.Split(new char[]{','});
+            string[] OA = option.Split(new char[]{',', ';'});
 
-            // If the option has anything other than 2 properties then throw an exception
-            if (OA.Count() == 2)
+            // If the option has anything other than 2 properties, each holding '=', then throw an exception
+            if (OA.Count() == 2 && OA[0].Contains("=") && OA[1].Contains("="))
             {
-                // A part with no '=' makes this index fail with an IndexOutOfRangeException that
-                // is not an OptionException, so Parse does not catch it.
                 string u = OA[0].Split(new []{'='})[1];
                 string p = OA[1].Split(new char[] { '=' })[1];
                 MOSCredentials.Set(u, p);
@@ -308,9 +306,8 @@ namespace WexInstallerConsole
 						this.TypeName = "Custom";
 					}
 
-					// The comparison is case sensitive, so "custom" typed by the user skips this
-					// check.
-					if (this.TypeName == "Custom" && Products.Count == 0)
+					// The type name is compared ignoring case, as the setup types are.
+					if (String.Compare(this.TypeName, "Custom", true) == 0 && Products.Count == 0)
 					{
 						throw new OptionException("Custom setup type requires at least one product argument.", "type");
 					}

@@ -220,9 +220,8 @@ namespace WexInstallerConsole
             Console.WriteLine(" done!");
             consoleOutputLock.Set();
 
-            // Overwritten per product, so after the loop this reflects only the last product that
-            // completed.
-            productActionFailed = (p.Error != null);
+            // Once set by a failed product, it stays set for the rest of the run.
+            productActionFailed |= (p.Error != null);
 
             productActionLock.Set();
         }
@@ -343,8 +342,7 @@ namespace WexInstallerConsole
 
        /// <summary>
        /// Called on a controller timeout. Any key other than C restarts the timeout and keeps
-       /// waiting. C, or _noWait, cancels. ReadKey returns a ConsoleKeyInfo, and its ToString is
-       /// compared to "c".
+       /// waiting. C, or _noWait, cancels.
        /// </summary>
        private static void TimeOutOccurred(object sender, EventArgs ce)
        {
@@ -353,7 +351,7 @@ namespace WexInstallerConsole
            if (!_noWait)
            {
                Console.WriteLine("It looks like the current operation is taking longer than expected to complete, press C to cancel waiting or any key to continue waiting.");
-               string input = Console.ReadKey().ToString();
+               string input = Console.ReadKey().KeyChar.ToString();
                if (input.ToLower() != "c")
                {
                    controller.ConfigurationTimeOutRestart();
@@ -387,7 +385,7 @@ namespace WexInstallerConsole
            Console.WriteLine(" done!");
            consoleOutputLock.Set();
 
-           productActionFailed = (p.Error != null);
+           productActionFailed |= (p.Error != null);
 
            productActionLock.Set(); 
        }
@@ -408,6 +406,7 @@ namespace WexInstallerConsole
                curProduct.ProductMSIActionProgressChanged += ProductRemoveProgressChanged;
                curProduct.ProductMSIActionCompleted += ProductRemoveCompleted;
 
+               productActionCompletionPercent = 0;
                consoleOutputLock.Reset();
                Console.Write(String.Format("Removing {0}: ", curProduct.Name));
                consoleOutputLock.Set();
@@ -729,9 +728,8 @@ namespace WexInstallerConsole
         /// <summary>
         /// Install run on an existing setup. Only products named in the spec list are considered. A
         /// product is queued only if some feature's requested state differs from its installed
-        /// state. Each spec feature rewrites ProposedInstalled for every feature, so with several
-        /// feature names the last one decides. Configuration is applied only when the product is
-        /// not yet installed.
+        /// state. A feature is proposed when any spec feature names it. Configuration is applied
+        /// only when the product is not yet installed.
         /// </summary>
         private static void ProcessModifyArguments(List<ProductSpec> products)
         {
@@ -757,17 +755,14 @@ namespace WexInstallerConsole
                     {
                         // Check and see if there are actually differences between the proposed state and the installed state.
                         bool productHasProposedFeatures = false;
-                        foreach (string feature in productSpec.Features)
+                        foreach (ProductFeature pf in refProduct.GetProductFeatures())
                         {
-                            foreach (ProductFeature pf in refProduct.GetProductFeatures())
+                            bool featureProposed = Array.Exists(productSpec.Features, feature => feature == "*" || (String.Compare(pf.Name, feature, true) == 0));
+                            if (pf.Installed != featureProposed)
                             {
-                                bool featureProposed = (feature == "*" || (String.Compare(pf.Name, feature, true) == 0));
-                                if (pf.Installed != featureProposed)
-                                {
-                                    productHasProposedFeatures = true;
-                                }
-                                pf.ProposedInstalled = featureProposed;
+                                productHasProposedFeatures = true;
                             }
+                            pf.ProposedInstalled = featureProposed;
                         }
 
                         if (productHasProposedFeatures)
@@ -778,9 +773,8 @@ namespace WexInstallerConsole
                                 // we do believe that we need to configure a few things
                                 foreach (KeyValuePair<string, string> cfg in productSpec.ConfigurationValues)
                                 {
-                                    // Controller is not checked for null on this path, unlike in
-                                    // ProcessInstallArguments.
-                                    if (!refProduct.Controller.SetConfigurationValue(new string[] { cfg.Key, cfg.Value }))
+                                    // A product without a controller takes no config values.
+                                    if (refProduct.Controller == null || !refProduct.Controller.SetConfigurationValue(new string[] { cfg.Key, cfg.Value }))
                                     {
                                         throw new OptionException(String.Format("Error invalid config argument {0}={1}", cfg.Key, cfg.Value), "config");
                                     }
