@@ -123,7 +123,9 @@ namespace Tests
         foreach (string f in Directory.GetFiles(Path.Combine(Host, "services"), Service.ToLowerInvariant() + ".*")) File.Delete(f);
       foreach (string f in new[] { "installer_config.xml", "products.xml", "installer.log" }) File.Delete(Path.Combine(TestSupport.DataFolder, f));
       foreach (string d in new[] { Path.Combine(TestSupport.DataFolder, "Product Cache"), DataDir, Path.GetDirectoryName(Link), Root, Served })
-        if (Directory.Exists(d)) Directory.Delete(d, true);
+        // a server that has just stopped may still be closing its files
+        for (int i = 0; Directory.Exists(d); i++)
+          try { Directory.Delete(d, true); } catch (IOException) when (i < 20) { System.Threading.Thread.Sleep(500); }
     }
   }
 }
