@@ -65,9 +65,9 @@ namespace WexInstaller.Core
       if (e.Index < 0 || e.Index >= Items.Count)
         return;
       ImageComboBoxItem item = Items[e.Index] as ImageComboBoxItem;
-      int text = TitleMargin.Vertical + TitleFont.Height + DescriptionMargin.Vertical + DescriptionSize(e.Graphics, item).Height;
-      int image = ImageMargin.Vertical + (item.Image != null ? item.Image.Height : 0);
-      e.ItemHeight = Math.Max(text, image);
+      int textHeight = TitleMargin.Vertical + TitleFont.Height + DescriptionMargin.Vertical + DescriptionSize(e.Graphics, item).Height;
+      int imageHeight = ImageMargin.Vertical + (item.Image != null ? item.Image.Height : 0);
+      e.ItemHeight = Math.Max(textHeight, imageHeight);
     }
 
     protected override void OnDrawItem(DrawItemEventArgs e)

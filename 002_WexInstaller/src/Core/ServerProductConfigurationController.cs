@@ -30,7 +30,7 @@ namespace WexInstaller.Core
       {
         return false;
       }
-      bool flag;
+      bool value;
       int port;
       switch (pair[0].ToLowerInvariant())
       {
@@ -46,16 +46,16 @@ namespace WexInstaller.Core
           }
           return false;
         case "enabletcpip":
-          if (bool.TryParse(pair[1], out flag))
+          if (bool.TryParse(pair[1], out value))
           {
-            EnableTCPIP = flag;
+            EnableTCPIP = value;
             return true;
           }
           return false;
         case "removedatadir":
-          if (bool.TryParse(pair[1], out flag))
+          if (bool.TryParse(pair[1], out value))
           {
-            RemoveDataDirectory = flag;
+            RemoveDataDirectory = value;
             return true;
           }
           return false;

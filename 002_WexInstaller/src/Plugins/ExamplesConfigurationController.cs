@@ -182,8 +182,7 @@ namespace WexInstaller.Plugins
                 {
                     if (prod.ReferencedProduct.IsServerProduct)
                     {
-                        Product server = prod.ReferencedProduct as Product;
-                        relatedServers.Add(server);
+                        relatedServers.Add(prod.ReferencedProduct);
                     }
                 }
             }

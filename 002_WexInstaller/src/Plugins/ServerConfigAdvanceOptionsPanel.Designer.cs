@@ -134,7 +134,7 @@ namespace WexInstaller.Plugins
             saveLogFileDialog.Title = "Choose an error log file...";
             if (saveLogFileDialog.ShowDialog() == DialogResult.OK)
             {
-                errorLogTextBox.Text = saveLogFileDialog.FileName.ToString();
+                errorLogTextBox.Text = saveLogFileDialog.FileName;
             }
         }
 
@@ -147,7 +147,7 @@ namespace WexInstaller.Plugins
             saveLogFileDialog.Title = "Choose a general log file...";
             if (saveLogFileDialog.ShowDialog() == DialogResult.OK)
             {
-                generalLogTextBox.Text = saveLogFileDialog.FileName.ToString();
+                generalLogTextBox.Text = saveLogFileDialog.FileName;
             }
         }
 
@@ -160,7 +160,7 @@ namespace WexInstaller.Plugins
             saveLogFileDialog.Title = "Choose a slow query log file...";
             if (saveLogFileDialog.ShowDialog() == DialogResult.OK)
             {
-                slowLogTextBox.Text = saveLogFileDialog.FileName.ToString();
+                slowLogTextBox.Text = saveLogFileDialog.FileName;
             }
         }
 
@@ -173,7 +173,7 @@ namespace WexInstaller.Plugins
             saveLogFileDialog.Title = "Choose a bin log file...";
             if (saveLogFileDialog.ShowDialog() == DialogResult.OK)
             {
-                binLogTextBox.Text = saveLogFileDialog.FileName.ToString();
+                binLogTextBox.Text = saveLogFileDialog.FileName;
             }
         }
 

@@ -25,7 +25,7 @@ namespace WexInstaller.Plugins
             Caption = Properties.Resources.ServerConfigCaption;
             Controller = controller;
 
-            ((ProductConfigurationController)Controller).ProductConfigurationUIChangeRequest += new ProductConfigurationUIChangeHandler(Controller_ProductConfigurationUIChangeRequest);
+            Controller.ProductConfigurationUIChangeRequest += new ProductConfigurationUIChangeHandler(Controller_ProductConfigurationUIChangeRequest);
 
             // Created here rather than in InitializeComponent. CheckPasswords writes to it, which
             // first happens on Activate or on typing.
@@ -357,7 +357,7 @@ namespace WexInstaller.Plugins
             addEditUsersListView.Sort();
         }
 
-        #region To Fix Designer
+        #region Component Designer generated code
 
         protected override void Dispose(bool disposing)
         {

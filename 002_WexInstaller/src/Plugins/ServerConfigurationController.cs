@@ -818,7 +818,7 @@ namespace WexInstaller.Plugins
       if (userArray != null && userArray.Length == 5)
       {
         //validate role
-        Role  roleDefined = this.RolesDefined == null ? null : this.RolesDefined.Roles.Find(name => name.ID.ToLower() == userArray[0].ToLower());
+        Role  roleDefined = this.RolesDefined == null ? null : this.RolesDefined.Roles.Find(role => role.ID.ToLower() == userArray[0].ToLower());
 
         //validate authentication type
         ServerAuthType authenticationType;
@@ -1091,7 +1091,6 @@ namespace WexInstaller.Plugins
       bool result = false;
       if (File.Exists(InstallerConfiguration.RoleDefinitions))
       {
-        XmlRootAttribute  root = new XmlRootAttribute("RoleDefinitions");
         XmlSerializer   serializer = new XmlSerializer(typeof(RoleDefinitions));
         TextReader      tr = new StreamReader(InstallerConfiguration.RoleDefinitions);
         try
@@ -1746,11 +1745,11 @@ namespace WexInstaller.Plugins
       }
     } // DisplayOptionalPage
 
-    public string GetPageNumberLabel(InstallerPanel Panel, OptionalPage? ao = null)
+    public string GetPageNumberLabel(InstallerPanel Panel, OptionalPage? optionalPage = null)
     {
       string page = "";
       int i = 1;
-      if (ao == null)
+      if (optionalPage == null)
       {
         foreach (UserControl panel in this.Pages)
         {
@@ -1766,7 +1765,7 @@ namespace WexInstaller.Plugins
       {
         foreach (OptionalPage op in OptionalPages)
         {
-          if (ao == op)
+          if (optionalPage == op)
           {
             // Optional pages are numbered after the fixed pages; for example, with 3 fixed pages
             // the first optional page is "4 / total".
