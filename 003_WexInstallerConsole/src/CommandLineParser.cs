@@ -248,13 +248,13 @@ namespace WexInstallerConsole
         private void ParseMos(string option)
         {
             // Being parsed manually for now due to usability issues in Options.cs 
-            string[] OA = option.Split(new char[]{',', ';'});
+            string[] parts = option.Split(new char[]{',', ';'});
 
             // If the option has anything other than 2 properties, each holding '=', then throw an exception
-            if (OA.Count() == 2 && OA[0].Contains("=") && OA[1].Contains("="))
+            if (parts.Count() == 2 && parts[0].Contains("=") && parts[1].Contains("="))
             {
-                string u = OA[0].Split(new []{'='})[1];
-                string p = OA[1].Split(new char[] { '=' })[1];
+                string u = parts[0].Split(new []{'='})[1];
+                string p = parts[1].Split(new char[] { '=' })[1];
                 MOSCredentials.Set(u, p);
                 return;
             }
@@ -271,7 +271,7 @@ namespace WexInstallerConsole
         /// </summary>
         public bool Parse(string[] args)
         {
-            bool willQuit = false;
+            bool parsed = false;
 
             try
             {
@@ -313,14 +313,14 @@ namespace WexInstallerConsole
 					}
 				}
 
-                willQuit = true;
+                parsed = true;
             }
             catch (OptionException e)
             {
                 PopulateHelpMessage(e);
             }
 
-            return willQuit;
+            return parsed;
         }
 
 

@@ -364,9 +364,6 @@ namespace WexInstallerConsole
 
         private static void ProductRemoveProgressChanged(object sender, ProductMSIActionProgressEventArgs pe)
        {
-           Product p = sender as Product;
-           int pN = productActionList.IndexOf(p.Name);
-
            if (consoleOutputLock.WaitOne(1000))
            {
                consoleOutputLock.Reset();
@@ -828,7 +825,7 @@ namespace WexInstallerConsole
                                 string key = "removedatadir";
                                 if (prodSpec.ConfigurationValues.ContainsKey(key))
                                 {
-                                    string val = prodSpec.ConfigurationValues[key].ToString();
+                                    string val = prodSpec.ConfigurationValues[key];
                                     bool res = refProduct.Controller.SetConfigurationValue(new string[] { key, val });
 
                                     // Remove the config option when we're finished with it

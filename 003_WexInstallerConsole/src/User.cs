@@ -71,18 +71,18 @@ namespace WexInstallerConsole
 		/// </summary>
 		public string[] ToArray()
 		{
-			string[] OA = null;
+			string[] result = null;
 
 			if (String.Compare(AuthType, "windows", StringComparison.OrdinalIgnoreCase) == 0)
 			{
-				OA = new string[] { Role, AuthType, Name, Host, Tokens };
+				result = new string[] { Role, AuthType, Name, Host, Tokens };
 			}
 			else if (String.Compare(AuthType, "mysql", StringComparison.OrdinalIgnoreCase) == 0)
 			{
-				OA = new string[] { Role, AuthType, Name, Host, Password };
+				result = new string[] { Role, AuthType, Name, Host, Password };
 			}
 
-			return OA;
+			return result;
 		}
 
 

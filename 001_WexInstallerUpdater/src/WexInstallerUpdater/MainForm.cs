@@ -51,8 +51,6 @@ namespace WexInstallerUpdater
 
       try
       {
-        XmlRootAttribute xRoot = new XmlRootAttribute();
-        xRoot.ElementName = "ProductManifest";
         XmlSerializer serializer = new XmlSerializer(typeof(ProductManifest));
         using (TextReader reader = new StreamReader(file))
           manifest = (ProductManifest)serializer.Deserialize(reader);
