@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Text;
 using Microsoft.Win32;
 using WexInstaller.Core;
@@ -12,7 +11,6 @@ namespace Tests
   // The console's jobs run as the README runs them, against a download server, a manifest and packages made here.
   public class CoreTests : IDisposable
   {
-    static readonly string ConsoleExe = Path.Combine(TestSupport.Repo, "003_WexInstallerConsole", "bin", "Debug", "WexInstallerConsole.exe");
     const string Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
     readonly string served = TestSupport.NewFolder(), root = TestSupport.NewFolder();
     readonly DownloadServer.Server server;
@@ -103,7 +101,7 @@ namespace Tests
     static string Run(string args, int expected)
     {
       string output;
-      int code = TestSupport.Run(ConsoleExe, args + " --nowait", out output);
+      int code = TestSupport.Run(ServerProduct.ConsoleExe, args + " --nowait", out output);
       Assert.True(code == expected, "exit " + code + ":\n" + output);
       return output;
     }

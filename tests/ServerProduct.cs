@@ -23,10 +23,10 @@ namespace Tests
     const string UpgradeCodes = @"SOFTWARE\Classes\Installer\UpgradeCodes\";
     static readonly string[] Codes = { "{C0DE0000-0000-0000-0000-0000000000A1}", "{C0DE0000-0000-0000-0000-0000000000A2}" };
     public static readonly string ConsoleExe = Path.Combine(TestSupport.Repo, "003_WexInstallerConsole", "bin", "Debug", "WexInstallerConsole.exe");
-    static readonly string Host = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost");
+    static readonly string WindowsHostFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost");
     public static readonly string DataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MySQL", "MySQL Server 5.6");
     public static readonly string Ini = Path.Combine(DataDir, "my.ini");
-    public static readonly string Link = Path.Combine(Host, "Start Menu", "Programs", "MySQL", "MySQL Server 5.6", "MySQL 5.6 Command Line Client.lnk");
+    public static readonly string Link = Path.Combine(WindowsHostFolder, "Start Menu", "Programs", "MySQL", "MySQL Server 5.6", "MySQL 5.6 Command Line Client.lnk");
     public readonly string Root = TestSupport.NewFolder(), Served = TestSupport.NewFolder();
     public readonly int Port;
     readonly string extra;
@@ -117,10 +117,10 @@ namespace Tests
       }
       foreach (string key in upgrades.Select(u => UpgradeCodes + u).Concat(Extra("registryKey")).Concat(new[] { Key }))
         Registry.LocalMachine.DeleteSubKeyTree(key, false);
-      string rules = Path.Combine(Host, "firewall.rules");
+      string rules = Path.Combine(WindowsHostFolder, "firewall.rules");
       if (File.Exists(rules)) File.WriteAllLines(rules, File.ReadAllLines(rules).Where(r => !r.Contains("port=" + Port + "\t")));
-      if (Directory.Exists(Path.Combine(Host, "services")))
-        foreach (string f in Directory.GetFiles(Path.Combine(Host, "services"), Service.ToLowerInvariant() + ".*")) File.Delete(f);
+      if (Directory.Exists(Path.Combine(WindowsHostFolder, "services")))
+        foreach (string f in Directory.GetFiles(Path.Combine(WindowsHostFolder, "services"), Service.ToLowerInvariant() + ".*")) File.Delete(f);
       foreach (string f in new[] { "installer_config.xml", "products.xml", "installer.log" }) File.Delete(Path.Combine(TestSupport.DataFolder, f));
       foreach (string d in new[] { Path.Combine(TestSupport.DataFolder, "Product Cache"), DataDir, Path.GetDirectoryName(Link), Root, Served })
         // a server that has just stopped may still be closing its files

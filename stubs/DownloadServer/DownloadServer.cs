@@ -134,15 +134,15 @@ namespace DownloadServer
 
     string MirrorList(string filename, Dictionary<string, string> headers)
     {
-      string host = "http://" + headers["Host"];
+      string baseUrl = "http://" + headers["Host"];
       var xml = new StringBuilder("<?xml version=\"1.0\"?>\n<request>\n<ip address=\"127.0.0.1\">\n");
       string mirrors = Path.Combine(root, "mirrors");
       if (Directory.Exists(mirrors))
         foreach (string m in Directory.GetDirectories(mirrors).OrderBy(d => d, StringComparer.Ordinal))
           xml.AppendFormat("<mirror primary=\"yes\"><http>{0}/mirrors/{1}/{2}</http></mirror>\n",
-                           host, Uri.EscapeDataString(Path.GetFileName(m)), Uri.EscapeDataString(filename));
+                           baseUrl, Uri.EscapeDataString(Path.GetFileName(m)), Uri.EscapeDataString(filename));
       if (File.Exists(Path.Combine(root, "archives", filename)))
-        xml.AppendFormat("<archive>{0}/archives/{1}</archive>\n", host, Uri.EscapeDataString(filename));
+        xml.AppendFormat("<archive>{0}/archives/{1}</archive>\n", baseUrl, Uri.EscapeDataString(filename));
       return xml.Append("</ip>\n</request>\n").ToString();
     }
 

@@ -88,8 +88,8 @@ namespace HostTools
             foreach (string other in ValueNames(UpgradeCodes + upgrade).Where(c => c != code))
               if (Run(new[] { "/x", other, "/qn" }) != 0)
                 throw new InvalidOperationException("removing the earlier version " + other + " failed");
-          keep.UnionWith(List(props, "ADDLOCAL", all) ?? (installed.Length == 0 ? all : new string[0]));
-          keep.ExceptWith(List(props, "REMOVE", all) ?? new string[0]);
+          keep.UnionWith(FeatureList(props, "ADDLOCAL", all) ?? (installed.Length == 0 ? all : new string[0]));
+          keep.ExceptWith(FeatureList(props, "REMOVE", all) ?? new string[0]);
         }
 
         foreach (ZipArchiveEntry entry in zip.Entries.Where(e => e.FullName.Contains("/") && !e.FullName.EndsWith("/")))
@@ -153,7 +153,7 @@ namespace HostTools
     }
 
     // The features a property names (ALL = every feature), null when it is not given.
-    static string[] List(Dictionary<string, string> props, string name, string[] all)
+    static string[] FeatureList(Dictionary<string, string> props, string name, string[] all)
     {
       if (!props.ContainsKey(name) || props[name] == "")
         return null;

@@ -13,10 +13,7 @@ namespace MySql.Data.MySqlClient
     internal MySqlException(MySqlConnector.MySqlException inner)
       : base(inner.Message, inner)
     {
-      Number = inner.Number;
     }
-
-    public int Number { get; private set; }
 
     internal static T Run<T>(Func<T> action)
     {
