@@ -209,7 +209,7 @@ namespace Tests
       using (new ServerProduct())
       {
         string output;
-        Assert.Equal(1, TestSupport.Run(Path.Combine(TestSupport.Repo, "002_WexInstaller", "bin", "Debug", "WexInstaller.exe"), "nothing", out output));
+        Assert.Equal(1, TestSupport.Run(Path.Combine(TestSupport.Repo, "WexInstaller", "bin", "Debug", "WexInstaller.exe"), "nothing", out output));
         Assert.Contains("Usage: WexInstaller.exe <product-id>", output);
       }
     }

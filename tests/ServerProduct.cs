@@ -22,7 +22,7 @@ namespace Tests
     const string Upgrade = "{0C0DE000-0000-0000-0000-0000000000A1}", Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
     const string UpgradeCodes = @"SOFTWARE\Classes\Installer\UpgradeCodes\";
     static readonly string[] Codes = { "{C0DE0000-0000-0000-0000-0000000000A1}", "{C0DE0000-0000-0000-0000-0000000000A2}" };
-    public static readonly string ConsoleExe = Path.Combine(TestSupport.Repo, "003_WexInstallerConsole", "bin", "Debug", "WexInstallerConsole.exe");
+    public static readonly string ConsoleExe = Path.Combine(TestSupport.Repo, "WexInstallerConsole", "bin", "Debug", "WexInstallerConsole.exe");
     static readonly string WindowsHostFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WindowsHost");
     public static readonly string DataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MySQL", "MySQL Server 5.6");
     public static readonly string Ini = Path.Combine(DataDir, "my.ini");

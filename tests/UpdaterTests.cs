@@ -14,7 +14,7 @@ namespace Tests
     readonly string manifest = Path.Combine(TestSupport.DataFolder, "products.xml");
     readonly string saved;
     readonly DownloadServer.Server server;
-    readonly string exe = Path.Combine(TestSupport.Repo, "001_WexInstallerUpdater", "bin", "Debug", "WexInstallerUpdater.exe");
+    readonly string exe = Path.Combine(TestSupport.Repo, "WexInstallerUpdater", "bin", "Debug", "WexInstallerUpdater.exe");
 
     public UpdaterTests()
     {
