@@ -1038,8 +1038,9 @@ namespace WexInstaller.Plugins
       string binaryPathToCheck = binaryPath.ToLowerInvariant();
       foreach (System.Diagnostics.Process aProcess in System.Diagnostics.Process.GetProcesses())
       {
-        // MainModule throws for processes this user cannot inspect; those are skipped. The
-        // comparison is case-insensitive on the whole path only.
+        // MainModule throws for processes this user cannot inspect, and a process that exits during
+        // the scan throws too; those are skipped. The comparison is case-insensitive on the whole
+        // path only.
         try
         {
           if (aProcess.ProcessName.Contains("mysqld") && aProcess.MainModule.FileName.ToLowerInvariant() == binaryPathToCheck)
@@ -1048,6 +1049,9 @@ namespace WexInstaller.Plugins
           }
         }
         catch (System.ComponentModel.Win32Exception)
+        {
+        }
+        catch (InvalidOperationException)
         {
         }
       }
