@@ -214,7 +214,7 @@ namespace Tests
       using (var server = new ServerProduct())
       {
         string output;
-        server.Install("openfirewall=true", null, out output);
+        Assert.Equal(0, server.Install("openfirewall=true", null, out output));
         string remove = "--action=remove --product=" + ServerProduct.Id + " --config=" + ServerProduct.Id + ":removedatadir=true";
         // Remove takes removedatadir alone, and true or false only.
         foreach (string refused in new[] { remove + ";port=3307", remove.Replace("true", "yes") })
